@@ -1,0 +1,9 @@
+/*
+ * Declares a class with no members.
+ */
+using UnityEngine;
+
+public class MeshUtil
+{
+
+}
