@@ -128,7 +128,7 @@ public class KyElevator1 : KyScriptObject
             if (mElapsedTime >= 1.5f)
             {
                 float elapsedTime = GetComponent<KyElevator1Omae>().ElapsedTime;
-                if (GameEngine.GameMode == KyProfile.GameModeType.Normal)
+                if (GameEngine.GameMode == KyConst.GameMode.Normal)
                 {
                     if (elapsedTime < 1.0f)
                     {

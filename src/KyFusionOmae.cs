@@ -81,7 +81,7 @@ public class KyFusionOmae : KyScriptObject {
             }
             else {
               if (mChest.transform.localPosition.x >= 95f && mChest.transform.localPosition.x <= 105f) {
-                if(GameEngine.GameMode == GAMEMODE.MULTI) {
+                if(GameEngine.GameMode == KyConst.GameMode.MULTI) {
                   CommandManager.SetVariable("result", 3);
                 }
                 else {
@@ -89,7 +89,7 @@ public class KyFusionOmae : KyScriptObject {
                 }
               }
               else {
-                if (GameEngine.GameMode == GAMEMODE.MULTI) {
+                if (GameEngine.GameMode == KyConst.GameMode.MULTI) {
                   CommandManager.SetVariable("result", 2);
                 }
                 else {
@@ -109,7 +109,7 @@ public class KyFusionOmae : KyScriptObject {
           KyUtil.FindSibling(this.gameObject, "leftredfire").transform.localPosition = new Vector3(mChest.transform.localPosition.x + 20f, mChest.transform.localPosition.y - 68f, 0f);
           KyUtil.FindSibling(this.gameObject, "rightredfire").transform.localPosition = new Vector3(mChest.transform.localPosition.x - 20f, mChest.transform.localPosition.y - 68f, 0f);
           mElapsedTime = 0f;
-          if (GameEngine.GameMode == GAMEMODE.MULTI) {
+          if (GameEngine.GameMode == KyConst.GameMode.MULTI) {
             CommandManager.SetVariable("result", 0);
           }
           else if (mTransformed) {
@@ -147,7 +147,7 @@ public class KyFusionOmae : KyScriptObject {
         }
         if (difHeadLegs.magnitude < 230f) {
           mElapsedTime = 0f;
-          if (GameEngine.GameMode == GAMEMODE.MULTI) {
+          if (GameEngine.GameMode == KyConst.GameMode.MULTI) {
             CommandManager.SetVariable("result", 0);
           }
           else {

@@ -185,7 +185,7 @@ public class KyHowToWaitLeftMan : KyScriptObject {
 	{
 		if (mState.Sequence == 0)
 		{
-			if (GameEngine.GameMode == GameModes.Normal)	CommandManager.SetVariable("result", 0);
+			if (GameEngine.GameMode == KyConst.GameMode.Normal)	CommandManager.SetVariable("result", 0);
 			else											CommandManager.SetVariable("result", 3);				// SCRタイム用
 
 			KyAudioManager.Instance.PlayOneShot("se_doortrapped");

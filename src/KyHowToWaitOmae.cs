@@ -152,7 +152,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 
 			if(GetComponent<KyAnimWhenMove2>() != null)	Destroy(GetComponent<KyAnimWhenMove2>());
 
-			if (GameEngine.GameMode == GameModes.Normal)	CommandManager.SetVariable("result", 0);
+			if (GameEngine.GameMode == KyConst.GameMode.Normal)	CommandManager.SetVariable("result", 0);
 			else											CommandManager.SetVariable("result", 3);				// SCRタイム用
 
 			CommandManager.MoveFrame(8000, 0);
@@ -166,7 +166,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 	{
 		if (mState.Sequence == 0)
 		{
-			if (GameEngine.GameMode == GameModes.Normal)	CommandManager.SetVariable("result", 0);
+			if (GameEngine.GameMode == KyConst.GameMode.Normal)	CommandManager.SetVariable("result", 0);
 			else											CommandManager.SetVariable("result", 3);				// SCRタイム用
 
 			KyAudioManager.Instance.PlayOneShot("se_doortrapped");
@@ -272,7 +272,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 	/// </summary>
 	public void OnSetResultAboutEscapeLine()
 	{
-		if (GameEngine.GameMode == GameModes.Normal)	CommandManager.SetVariable("result", 1);
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)	CommandManager.SetVariable("result", 1);
 		else											CommandManager.SetVariable("result", 2);				// SCRタイム用
 	}
 
@@ -281,7 +281,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 	/// </summary>
 	public void OnSetResultAboutLineUp()
 	{
-		if (GameEngine.GameMode == GameModes.Normal)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			// オマエは行った
 			if (mLeftMan.GetComponent<KyHowToWaitLeftMan>().LeftManState != KyHowToWaitLeftMan.ManState.WaitingBehind
@@ -317,7 +317,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 	/// </summary>
 	public void OnSetResultAboutDoNothing()
 	{
-		if (GameEngine.GameMode == GameModes.Normal)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			if(CommandManager.GetVariable("omaestate") == 0)			CommandManager.SetVariable("result", 0);
 		}

@@ -81,7 +81,7 @@ public class KyTama : KyScriptObject
 	/// </summary>
 	public void OnFinish()
 	{
-		if (GameEngine.GameMode == GameMode.Story)
+		if (GameEngine.GameMode == KyConst.GameMode.Story)
 		{
 			if (!mThrow)
 			{
@@ -145,7 +145,7 @@ public class KyTama : KyScriptObject
 	public void OnCloseIchigo()
 	{
 		CommandManager.SetVariable("secret", 20);
-		if (GameEngine.GameMode == GameMode.Story)
+		if (GameEngine.GameMode == KyConst.GameMode.Story)
 		{
 			if (mSetBeforeThrow >= 3)
 			{
