@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Application-wide state (one a game, reached through Instance): whether this is the first launch, the
-/// trial score, and the master volume of each button of the volume meter.
+/// trial score, and the master volume of each button of the volume meter. Its Awake loads the saved data.
 /// </summary>
 public class KyApplication : MonoBehaviour
 {
@@ -36,6 +36,7 @@ public class KyApplication : MonoBehaviour
 	void Awake()
 	{
 		sInstance = this;
+		KySaveData.Load();
 		mIs1stLaunch = PlayerPrefs.GetInt(DebugUtil.IS_FIRST_LAUNCH_PREFS, 1) == 1;
 		PlayerPrefs.SetInt(DebugUtil.IS_FIRST_LAUNCH_PREFS, 0);
 	}
