@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace KyGame.Tests;
+
+public class ServiceTests : ServiceTest
+{
+	[Fact]
+	public void GetIdFetchesANewIdAndScoreEncodePacksTheScores()
+	{
+		bool ok = false;
+		string id = null;
+		new GameObject("share").AddComponent<FbWeibo>().StartCoroutine(FbWeibo.GetID(1, new[] { 34, 7, 12, 5, 3 }, 2, "weibo", (s, i) => { ok = s; id = i; }));
+		Until(() => ok);
+
+		StandInServer.Request request = Server.Requests.Single();
+		Assert.Equal("/api/identity/create/", request.Path);
+		Assert.Equal("application/json", request.ContentType);
+		Assert.Contains("\"identity\":\"" + SystemInfo.deviceUniqueIdentifier + "\"", request.Body);
+		Assert.Equal(Server.Users[SystemInfo.deviceUniqueIdentifier], id);
+		Assert.Equal("00B79FD5002DF5A7122A0F25&sns=weibo&os=web", FbWeibo.ScoreEncode());
+	}
+
+	[Fact]
+	public void GetIdAnswersASavedPhoneIdWithoutARequest()
+	{
+		KySaveData.PrefsData.PhoneID = "saved";
+		string id = null;
+		new GameObject("share").AddComponent<FbWeibo>().StartCoroutine(FbWeibo.GetID(0, new int[5], 0, "fb", (s, i) => id = i));
+
+		Assert.Equal("saved", id);
+		Thread.Sleep(200);
+		Assert.Empty(Server.Requests);
+	}
+
+	[Fact]
+	public void DownloadRaisesTheNameAndHandsTheBundleOut()
+	{
+		Directory.CreateDirectory(Path.Combine(BundleDir, "s1"));
+		File.WriteAllBytes(Path.Combine(BundleDir, "s1", "bundle_stage.unity3d"), new byte[] { 1, 2, 3 });
+		StageDownloadManager manager = new GameObject("ota").AddComponent<StageDownloadManager>();
+		List<string> raised = new List<string>();
+		downloadEventHandlers done = name => raised.Add(name);
+		StageDownloadManager.handler += done;
+		try
+		{
+			manager.download("s1");
+			manager.download("missing");
+			Until(() => raised.Count == 2);
+		}
+		finally
+		{
+			StageDownloadManager.handler -= done;
+		}
+
+		Assert.Equal(new[] { "missing", "s1" }, raised.OrderBy(n => n));
+		Assert.Equal(new byte[] { 1, 2, 3 }, manager.getOtaStageAssetBundle("s1").bytes);
+		// A missing bundle is still announced; the manager holds null for it.
+		Assert.Null(manager.getOtaStageAssetBundle("missing"));
+		Assert.Equal(new[] { 200, 404 }, Server.Requests.Select(r => r.Status).OrderBy(s => s));
+	}
+
+	[Fact]
+	public void PurchasedSendsOneReportAndItsReplyHoldsBackNormal()
+	{
+		Reporter reporter = new Reporter();
+		reporter.addEvent(Reporter.PURCHASED, true);
+		Until(() => { reporter.updateCheck(); return PlayerPrefs.GetString("launch_time") != ""; });
+
+		Dictionary<string, byte[]> report = Server.Reports.Single();
+		Assert.Equal(new[] { "RecordGameData", "RecordSystem", "RecordUserLog", "information" }, report.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
+		string info = Encoding.UTF8.GetString(report["information"]);
+		Assert.StartsWith("uuid = " + PlayerPrefs.GetString("uuid") + " \ngame = 01 \n", info);
+		Assert.EndsWith("dataLen = 0 \nallClear = 1 \n", info);
+		Assert.Equal(new byte[1], report["RecordSystem"]);
+		Assert.Equal(Server.Requests.Single().Reply, PlayerPrefs.GetString("launch_time"));
+
+		reporter.addEvent(Reporter.NORMAL, false);
+		Thread.Sleep(300);
+		reporter.updateCheck();
+		Assert.Single(Server.Requests);
+	}
+}
