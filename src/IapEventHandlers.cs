@@ -1,4 +1,4 @@
 /// <summary>
-/// Raised by IAPManager with the result of an activation-code check.
+/// Handler of IAPManager's activation result: true when the code was accepted.
 /// </summary>
 public delegate void IapEventHandlers(bool result);
