@@ -85,12 +85,12 @@ public class KyTriggerSwipe : KyTrigger
 					if(distX > distY)
 					{
 						DebugUtil.Log("Horizontal swipe!!");
-						mCouldBeHSwipe = true;
+						mCouldBeVSwipe = false;
 					}
 					else
 					{
 						DebugUtil.Log("Vertical swipe!!");
-						mCouldBeVSwipe = true;
+						mCouldBeHSwipe = false;
 					}
 				}
 				break;

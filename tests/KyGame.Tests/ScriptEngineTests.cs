@@ -171,7 +171,7 @@ public class ScriptEngineTests : StageTest
 	}
 
 	[Fact]
-	public void SwipeTriggerFiresOnAQuickSwipeInItsDirectionOnly()
+	public void SwipeTriggerFiresOnAQuickSwipeInItsDirectionOnlyNotOnAMostlySidewaysOne()
 	{
 		NewStage(KyConst.GameMode.KukiYomi, 600);
 		KyTriggerSwipe swipe = Child("cond", null, typeof(KyTriggerSwipe)).GetComponent<KyTriggerSwipe>();
@@ -179,6 +179,7 @@ public class ScriptEngineTests : StageTest
 		swipe.Frame = 600;
 		Frames(1);
 		Drag(0, 0, 0, -100, 5);
+		Drag(0, 0, 60, 20, 5);
 		Frames(1);
 		Assert.Equal(0, JumpedTo);
 
