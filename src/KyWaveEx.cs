@@ -34,7 +34,7 @@ public class KyWaveEx : KyScriptObject
 	
 	private KySpriteAnimation[] mSprites;
 	private GameObject[] mObjects;
-	private GameObject[] mTouchActions;
+	private GameObject[] mTouchActions = new GameObject[0];
 	private GameObject[] mHatObjects;
 	private float mElapsedTime = 0;
 	private int mWavePos;
