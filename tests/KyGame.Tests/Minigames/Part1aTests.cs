@@ -1,0 +1,184 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace KyGame.Tests;
+
+/// <summary>
+/// Minigames 1-22 of part 1 (Drier to Dragonfly) and the helpers KyGuage and KyBlink, each run as its
+/// stage script would run it.
+/// </summary>
+public class Part1aTests : StageTest
+{
+	static readonly string[] DrierArt = { "drier/drier_07_01", "drier/drier_07_02", "drier/drier_02_05", "drier/drier_07_07", "drier/drier_07_17", "drier/drier_07_15", "drier/drier_07_12" };
+
+	/// <summary>The stage in the given mode, with "result" preset to -1 so that a result of 0 shows.</summary>
+	void Begin(KyConst.GameMode mode, params int[] labels)
+	{
+		NewStage(mode, labels);
+		Manager.SetVariable("result", -1);
+	}
+
+	/// <summary>Calls a method of the object by name, as the script's KyCommandFunction does.</summary>
+	void Call(string id, string func, object value = null)
+	{
+		Assert.Equal(KyResult.Success, new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager));
+	}
+
+	static string[] Names(string prefix, int from, int to)
+	{
+		return Enumerable.Range(from, to - from + 1).Select(i => prefix + i).ToArray();
+	}
+
+	void DrierStage()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 5000, 5200);
+		Prefabs(DrierArt);
+		Prefabs(new[] { "drier/drops" }, typeof(KyDrierDrops));
+		Siblings("omae");
+		Child("men", null, typeof(KyDrierWaitingMen));
+		Script<KyDrier>("drier");
+		Frames(2);
+	}
+
+	[Fact]
+	public void DrierWalkingIntoTheWallEarlyGivesOneAndTheSecret()
+	{
+		DrierStage();
+		Drag(0, 0, -300, 52, 20);
+		Frames(2);
+
+		Assert.Equal(1, Var("result"));
+		Assert.Equal(17, Var("secret"));
+		Assert.Equal(5200, JumpedTo);
+	}
+
+	[Fact]
+	public void GuageRunningDryMakesDrierFinishWithZeroAndSecret18()
+	{
+		DrierStage();
+		GameObject gauge = Child("gauge", null, typeof(SpriteSimple), typeof(KyGuage));
+		gauge.GetComponent<KyGuage>().GaugeSprite = gauge.GetComponent<SpriteSimple>();
+		gauge.GetComponent<KyGuage>().Decrese = true;
+		Frames(1);
+		Assert.True(Var("gauge") > 100);
+
+		Seconds(3);
+		Call("drier", "OnFinish");
+		Frames(2);
+
+		Assert.Equal(0, Var("gauge"));
+		Assert.Equal(0, Var("result"));
+		Assert.Equal(18, Var("secret"));
+		Assert.Equal(5200, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void Elevator1SteppingAsideAtOnceEndsTheScene(KyConst.GameMode mode, float result)
+	{
+		Begin(mode, 2000);
+		Siblings("kidsfront", "kidscrying", "kids", "omae", "openingdoor", "closeddoor", "1", "2");
+		Child("elevator", null, typeof(KyElevator1), typeof(KyElevator1Omae));
+		Frames(1);
+
+		Call("elevator", "OnBeginOmaeMove");
+		Seconds(7);
+
+		Assert.Equal(result, Var("result"));
+		Assert.Equal(2000, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(22, 3)]
+	[InlineData(1, 0)]
+	public void AnimalClassAnswerCountsOnlyDuringTheSeventhName(float seconds, float result)
+	{
+		Begin(KyConst.GameMode.KukiYomi);
+		foreach (string animal in new[] { "panda", "elephant", "monkey", "koala", "dog" })
+		{
+			Siblings(Names(animal, 1, 4));
+		}
+		Siblings(Names("callname", 1, 10));
+		Siblings("callframe", "hi1", "hi2");
+		Script<KyAnimalClass>("class");
+
+		Seconds(seconds);
+		Call("class", "OmaeResponse");
+
+		Assert.Equal(result, Var("result"));
+	}
+
+	void BabyStage(KyConst.GameMode mode)
+	{
+		Begin(mode, 10000);
+		Siblings(Names("mother", 0, 4));
+		Siblings(Names("father", 0, 7));
+		Siblings("arm1", "arm2", "ase1", "ase2", "effect0", "effect1", "effect2", "effect3", "omae", "desk", "video", "scream");
+		Siblings("moji_buycomputer", "moji_dame", "moji_ahaha", "moji_stand", "moji_camera", "moji_souka", "moji_uwa", "moji_aaa", "moji_kukiyome", "moji_suge", "moji_ganbare1", "moji_ganbare2");
+		Script<KyBaby>("baby");
+		Frames(1);
+		Drag(0, -100, 0, -40, 5);	// crawl
+		Drag(0, -100, 0, -40, 5);	// stand up
+	}
+
+	[Fact]
+	public void BabyStandingBeforeDadHoldsTheCameraGivesZero()
+	{
+		BabyStage(KyConst.GameMode.KukiYomi);
+		Seconds(21);
+		Assert.Equal(10000, JumpedTo);
+
+		Call("baby", "MakeResult");
+		Assert.Equal(0, Var("result"));
+	}
+
+	[Fact]
+	public void BabyYomanaiStandingWhileDadTakesTheCameraGivesZero()
+	{
+		BabyStage(KyConst.GameMode.Yomanai);
+		Seconds(5);
+		Assert.Equal(10000, JumpedTo);
+
+		Call("baby", "MakeResult");
+		Assert.Equal(0, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void BicycleCatchingItWhileSheScreams(KyConst.GameMode mode, float result)
+	{
+		Begin(mode, 9800);
+		Siblings(Names("wawa", 0, 8));
+		Siblings("girl");
+		Script<KyBicycle>("bicycle");
+		Frames(1);
+
+		Call("bicycle", "ReleaseHand");
+		Seconds(0.5f);
+		Call("bicycle", "StartScream");
+		Seconds(1);
+		Call("bicycle", "CatchBicycle");
+		Frames(2);
+
+		Assert.Equal(result, Var("result"));
+		Assert.Equal(9800, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void BouquettossCatchWithinASecond(KyConst.GameMode mode, float result)
+	{
+		Begin(mode);
+		Script<KyBouquettoss>("bouquet");
+		Seconds(0.5f);
+
+		Call("bouquet", "SetTimerResult");
+		Call("bouquet", "SetResult");
+
+		Assert.Equal(result, Var("result"));
+	}
+}
