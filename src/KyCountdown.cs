@@ -328,7 +328,7 @@ public class KyCountdown : KyScriptObject
 			{
 				if (IsCorretTiming == true && InternalResult == -1) InternalResult = 3;
 				else if (IsResult2 == true && InternalResult == -1) InternalResult = 2;
-				else if (IsResult1 == true && InternalResult > 1) InternalResult = 1;
+				else if (IsResult1 == true && InternalResult == -1) InternalResult = 1;
 				else InternalResult = 0;
 			}
 		}

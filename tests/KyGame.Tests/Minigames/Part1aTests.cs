@@ -181,4 +181,129 @@ public class Part1aTests : StageTest
 
 		Assert.Equal(result, Var("result"));
 	}
+
+	[Fact]
+	public void CanStompedInTheGoalAreaGivesThree()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 2000);
+		Prefabs(new[] { "can/can_07_01", "can/can_07_02", "can/can_07_03", "can/can_07_04", "can/can_02" });
+		Script<KyCan>("can");
+		Manager.SetVariable("legstate", 1);
+
+		Seconds(13);
+
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(2000, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void CarSideCrossingRightAtOnce(KyConst.GameMode mode, float result)
+	{
+		Begin(mode, 150, 300, 500);
+		Siblings("car_0", "car_1", "car_2");
+		Siblings("omae", "friend");
+		Stage.transform.Find("omae").localPosition = new Vector3(100, 0, 0);
+		Stage.transform.Find("friend").localPosition = new Vector3(-100, -240, 0);
+		Script<KyCarSide>("carside");
+		Frames(1);
+
+		Drag(-150, 0, 150, 0, 20);
+		Assert.Equal(result, Var("result"));
+
+		Seconds(6);
+		Assert.Equal(150, JumpedTo);
+		Call("carside", "MoveFriend");
+		Seconds(4);
+		Assert.Equal(300, JumpedTo);
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, "3", 3)]
+	[InlineData(KyConst.GameMode.KukiYomi, "1", 0)]
+	[InlineData(KyConst.GameMode.Yomanai, "3", 0)]
+	public void ChapelTakesTheStagesChoice(KyConst.GameMode mode, string choice, float result)
+	{
+		Begin(mode);
+		Script<KyChapel>("chapel");
+		Frames(1);
+
+		Call("chapel", "SetResult", choice);
+
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void CheckupStoppingTheWaterAtTheRightLevel(KyConst.GameMode mode, float result)
+	{
+		Begin(mode);
+		Siblings("wave1", "wave2", "spray1", "spray2");
+		Child("intheglass", null, typeof(SpriteSimple));
+		Child("checkup", null, typeof(KyCheckupSpray), typeof(KyCheckup));
+
+		Seconds(3);
+		Call("checkup", "MakeResultData");
+
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Fact]
+	public void ClassWalkingOffScreenAtOnceGivesThree()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 6000);
+		Prefabs(new[] { "class/omae", "class/class_07", "class/class_08", "class/class_09" }.Concat(Names("class/class_05_0", 1, 9)).ToArray());
+		Siblings("omae_textbox1", "omae_textbox2");
+		Script<KyClass>("class");
+		Frames(1);
+
+		Drag(-125, 0, 125, 0, 20);
+		Seconds(15);
+
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(6000, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 4, 1)]
+	[InlineData(KyConst.GameMode.Yomanai, 1, 2)]
+	public void CoachPushingTheSunglassesBackUp(KyConst.GameMode mode, int pushes, float result)
+	{
+		Begin(mode);
+		Siblings("hand", "hand_up", "hand_left", "hand_right", "sunglass", "sunglass1");
+		Script<KyCoach>("coach");
+		for (int i = 0; i < pushes; i++)
+		{
+			Seconds(4.2f);
+			Drag(0, -50, 0, 50, 5);
+		}
+		Seconds(1);
+
+		Call("coach", "Coach_MakeResult");
+
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 16, 3)]
+	[InlineData(KyConst.GameMode.KukiYomi, 18.5f, 1)]
+	[InlineData(KyConst.GameMode.Yomanai, 5, 3)]
+	public void CountdownReactingAtZero(KyConst.GameMode mode, float seconds, float result)
+	{
+		Begin(mode);
+		Prefabs(new[] { "countdown/countdown_11_10", "countdown/countdown_09_10", "countdown/countdown_10_10", "countdown/countdown_04", "countdown/countdown_03", "countdown/countdown_05_01", "countdown/countdown_05_02", "countdown/countdown_09_02", "countdown/countdown_06", "countdown/countdown_15" }
+			.Concat(Names("countdown/countdown_11_0", 1, 9)).Concat(Names("countdown/countdown_10_0", 1, 9)).Concat(Names("countdown/countdown_09_", 11, 19)).ToArray());
+		Siblings("rainen", "screen_gir", "rect", "moji1", "moji2", "moji3", "textbox1", "bg1", "bg2", "happy1", "happy2", "bko1", "bko2");
+		Script<KyCountdown>("countdown");
+
+		Seconds(seconds);
+		Call("countdown", "CheckResult");
+		Seconds(1);
+		Call("countdown", "MakeResult");
+
+		Assert.Equal(result, Var("result"));
+	}
 }
