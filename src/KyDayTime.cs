@@ -10,7 +10,7 @@ public class KyDayTime : KyScriptObject
 	private int CorrectAnswerCount = 0;
 	private bool IsTouch;
 	private bool IsEffect;
-	private int PreventOverlap = 1;
+	private int PreventOverlap = 0;
 	private float mElapsedTime = 0;
 	private float mAnswerTime = 0;
 	private float mEffectTime = 0;

@@ -306,4 +306,197 @@ public class Part1aTests : StageTest
 
 		Assert.Equal(result, Var("result"));
 	}
+
+	[Fact]
+	public void CowboyGlaringOnceWhileTheStrangerIsInGivesThree()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 2000, 2200, 2400, 3000, 3200, 3400);
+		Script<KyCowboy>("cowboy");
+		Seconds(6.7f);
+		Assert.InRange(Manager.FramePosition, 350, 619);
+
+		Drag(-50, 0, 50, 0, 5);
+		Frames(1);
+		Assert.Equal(2200, JumpedTo);
+
+		Call("cowboy", "SetResult");
+		Assert.Equal(3, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void CrabFamilyHandingOverTheFirstPaper(KyConst.GameMode mode, float result)
+	{
+		Begin(mode, 6000);
+		Prefabs(new[] { "crabfamily/crabfamily_05_03" });
+		Script<KyCrabFamily>("crab");
+		Manager.SetVariable("temp", 1);
+		Frames(1);
+
+		Call("crab", "DetermineResult");
+		Assert.Equal(result, Var("result"));
+		Seconds(4);
+
+		Assert.Equal(6000, JumpedTo);
+		Assert.NotNull(Manager.Find("result_paper"));
+	}
+
+	void CraneStage(float craneX)
+	{
+		Siblings(Names("catcher", 1, 5));
+		Siblings(Names("catcher", 1, 5).Select(n => n + "_").ToArray());
+		Siblings("crane");
+		Stage.transform.Find("crane").localPosition = new Vector3(craneX, 265, 35);
+	}
+
+	[Fact]
+	public void Cranecatcher1DroppingOnTheCatGivesTwo()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 3000);
+		Prefabs(new[] { "cranecatcher1/cranecatcher1_11_04", "cranecatcher1/cranecatcher1_11_05" });
+		Prefabs(new[] { "cranecatcher1/cranecatcher1Dropper" }, typeof(KyCranecatcher1Dropper));
+		CraneStage(230);
+		Siblings("cat1");
+		Child("crane1", null, typeof(KyCranecatcher1Omae), typeof(KyCranecatcher1));
+		Seconds(0.4f);
+
+		Call("crane1", "OnMoveDown");
+		Seconds(4);
+		Assert.Equal(1, Var("selection"));
+		Seconds(7);
+		Assert.Equal(3000, JumpedTo);
+
+		Call("crane1", "OnStartEndingScene");
+		Seconds(1.5f);
+		Assert.Equal(2, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void Cranecatcher2DroppingOnTheRifle(KyConst.GameMode mode, float result)
+	{
+		Begin(mode, 2000);
+		CraneStage(250);
+		Siblings("rifle");
+		Script<KyCranecatcher2>("crane2");
+		Seconds(1);
+
+		Call("crane2", "OnMoveDown");
+		Seconds(12);
+
+		Assert.Equal(result, Var("result"));
+		Assert.Equal(2000, JumpedTo);
+	}
+
+	/// <summary>The ceremony's common objects and art, the director, and the centre cutter's object with components.</summary>
+	void CutribbonStage(KyConst.GameMode mode, string centre, params System.Type[] components)
+	{
+		Begin(mode, 5000);
+		Prefabs(Names("cutribbon/cutribbon_02_0", 2, 9).Concat(new[] { "cutribbon/cutribbon_02_10", "cutribbon/cutribbon_01_02", "cutribbon/cutribbon_01_05", "cutribbon/cutribbon_01_07", "cutribbon/cutribbon_01_08",
+			"cutribbon/confusedOmae", "cutribbon/cutribbon1_02_04", "cutribbon/cutribbon1_02_05", "cutribbon/cutribbon2_00_04", "cutribbon/cutribbon2_00_05" }).Concat(Names("cutribbon/cutribbon2_0", 5, 8)).ToArray());
+		Siblings("speaker", "text", "scissors1", "scissors1_", "scissors2", "scissors2_", "scissors3", "scissors3_");
+		Siblings(Names("ribbon", 1, 3));
+		Siblings(Names("flower", 1, 3));
+		Child(centre, null, components);
+		Script<KyCutribbonCommon>("director");
+	}
+
+	[Fact]
+	public void Cutribbon1CuttingBeforeTheKairisGivesZeroAndSecret34()
+	{
+		CutribbonStage(KyConst.GameMode.KukiYomi, "cutribbon01", typeof(KyCutribbon1Cut), typeof(KyCutribbon1Omae));
+		Manager.SetVariable("enablecutting", 1);
+		Seconds(5);
+
+		Call("cutribbon01", "OnStartEvent");
+		Seconds(14);
+
+		Assert.Equal(0, Var("result"));
+		Assert.Equal(34, Var("secret"));
+		Assert.Equal(5000, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void Cutribbon2PullingRightAfterTheFinalSnip(KyConst.GameMode mode, float result)
+	{
+		CutribbonStage(mode, "cutribbon02", typeof(KyCutribbon2CenterMan), typeof(KyCutribbon2Dama));
+		for (int i = 0; i < 60 * 60 && Stage.transform.Find("ribbon2") != null; i++)
+		{
+			Frames(1);
+		}
+		Assert.NotEqual(5000, JumpedTo);
+
+		Call("cutribbon02", "OnStartEvent");
+		Seconds(10);
+
+		Assert.Equal(result, Var("result"));
+		Assert.Equal(5000, JumpedTo);
+	}
+
+	[Fact]
+	public void DanceLessonOneRightMoveGivesOne()
+	{
+		Begin(KyConst.GameMode.KukiYomi, 1600, 2000, 2100, 5800);
+		Siblings("coach", "coach_left", "coach_right", "coach_center", "coach_down", "coach_up", "coach_hi", "coach_clap1", "coach_clap2");
+		Siblings("tori", "san", "go", "to", "the", "heaven", "hi");
+		Script<KyDanceLesson>("dance");
+		Frames(1);
+
+		Call("dance", "TeachDance");
+		Seconds(7);
+		Call("dance", "OmaeLeft");
+		Seconds(20);
+
+		Assert.Equal(1, Var("result"));
+		Assert.Equal(5800, JumpedTo);
+	}
+
+	[Fact]
+	public void DayTimeCountsOneClapPerCue()
+	{
+		Begin(KyConst.GameMode.KukiYomi);
+		Prefabs(Names("daytime/daytime_14_0", 1, 3));
+		Script<KyDayTime>("daytime");
+		Seconds(1);
+
+		Call("daytime", "ClapTiming");
+		Frames(6);
+		Tap(0, 0);
+		Tap(0, 0);
+		Call("daytime", "MakeResult");
+
+		Assert.Equal(1, Var("result"));
+	}
+
+	[Fact]
+	public void DragonflySetsThePreresultOnceOmaeMovesRight()
+	{
+		Begin(KyConst.GameMode.KukiYomi);
+		Siblings("omae");
+		Script<KyDragonfly>("dragonfly");
+		Frames(2);
+		Assert.Equal(0, Var("preresult"));
+
+		Stage.transform.Find("omae").localPosition = new Vector3(20, 0, 0);
+		Frames(1);
+
+		Assert.Equal(1, Var("preresult"));
+	}
+
+	[Fact]
+	public void BlinkPulsesTheTintAlphaUpToHalf()
+	{
+		Begin(KyConst.GameMode.KukiYomi);
+		Material material = new Material(Shader.Find("Particles/Additive"));
+		Child("blink", null, typeof(KyBlink)).renderer.material = material;
+
+		Seconds(1.5f);
+		Assert.Equal(0.375f, material.GetColor("_TintColor").a, 0.01f);
+		Seconds(1.5f);
+		Assert.Equal(0.25f, material.GetColor("_TintColor").a, 0.01f);
+	}
 }
