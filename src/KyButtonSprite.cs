@@ -1,0 +1,6 @@
+/// <summary>
+/// Sprite button: a GuiButton whose area is its sprite's.
+/// </summary>
+public class KyButtonSprite : GuiButton
+{
+}
