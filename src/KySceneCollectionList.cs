@@ -273,8 +273,9 @@ public class KySceneCollectionList : KyScene
         MainList.SelectedButton.State = GuiButton.ButtonState.Up;     
         
         // data.Index is local to the category, so the flag is read at mStartIndex + data.Index. A
-        // locked entry only restores the bare caption and returns without a sound.
-        if ( KySaveData.RecordData.CollectionFlags[ mStartIndex + data.Index ] == false )
+        // locked entry, or an empty slot past the category, only restores the bare caption and
+        // returns without a sound.
+        if ( data.Index >= KyCollectionIndexTable.AppellationLength[ (int)CollectionType ] || KySaveData.RecordData.CollectionFlags[ mStartIndex + data.Index ] == false )
         {
             if ( CollectionType == KyCollectionIndexTable.CollectionType.Kukiyomi || CollectionType == KyCollectionIndexTable.CollectionType.Yomanai )
             {
