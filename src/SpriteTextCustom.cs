@@ -10,6 +10,14 @@ public class SpriteTextCustom : Sprite
 	public Vector2 CharacterSize = new Vector2(16, 16);
 	public string Text = string.Empty;
 
+	/// <summary>
+	/// Builds the quad at once, so a text added by code has its renderer before its Start.
+	/// </summary>
+	void Awake()
+	{
+		UpdateAll();
+	}
+
 	void Start()
 	{
 		UpdateAll();
