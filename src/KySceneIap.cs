@@ -174,13 +174,14 @@ public class KySceneIap : KyScene
 				input_str = input_str.Substring(0, 16);
 				keyboard.text = input_str;
 			}
-			// When typing one digit at a time, row one is set last at length 8. For example, 12
-			// digits show "12345678" above and "9012" below.
+			// Row one shows the first 8 digits and row two the rest. For example, 12 digits show
+			// "12345678" above and "9012" below.
 			if (input_str.Length <= 8) {
 				KyUtil.SetText(gobj, "pincode", input_str);
 				KyUtil.SetText(gobj, "pincode2", String.Empty);
  			}
 			else if (input_str.Length <= 16) {
+				KyUtil.SetText(gobj, "pincode", input_str.Substring(0, 8));
 				KyUtil.SetText(gobj, "pincode2", input_str.Substring(8));
 			}
 
