@@ -248,7 +248,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		[NonSerialized] bool mEnabled = true;
+		bool mEnabled = true;
 
 		public bool enabled
 		{
