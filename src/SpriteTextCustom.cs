@@ -10,7 +10,10 @@ public class SpriteTextCustom : Sprite
 	public Vector2 CharacterSize = new Vector2(16, 16);
 	public string Text = string.Empty;
 
-	void Start()
+	/// <summary>
+	/// Builds the quad at once, so a text added by code has its renderer before its Start.
+	/// </summary>
+	void Awake()
 	{
 		UpdateAll();
 	}
