@@ -10,10 +10,10 @@ namespace KyGame.Tests;
 
 /// <summary>
 /// Base of the service tests: the stand-in server (stubs/Servers) on a free port of 127.0.0.1, serving stage
-/// bundles from BundleDir, with KYGAME_SERVER pointing every WWW at it; and the saved data reloaded from the
-/// test's empty prefs.
+/// bundles from BundleDir, with KYGAME_SERVER pointing every WWW at it, the saved data reloaded from the test's
+/// empty prefs, and the scene helpers (for the activation screen).
 /// </summary>
-public abstract class ServiceTest : EngineTest, IDisposable
+public abstract class ServiceTest : SceneTest, IDisposable
 {
 	protected readonly StandInServer Server;
 	protected readonly string BundleDir;

@@ -11,6 +11,53 @@ namespace KyGame.Tests;
 public class ServiceTests : ServiceTest
 {
 	[Fact]
+	public void TheActivationServerRefusesTheTypedCodeAndThePurchaseStaysOff()
+	{
+		App();
+		IAPManager iap = new GameObject("IAPManager").AddComponent<IAPManager>();
+		GameObject input = Engine.NewPrefab("SnCodeInput");
+		Texts(input, "message", "pincode", "pincode2");
+		Button<GuiButton>(input, "btnYes", -60, -100);
+		Button<GuiButton>(input, "btnNo", 60, -100);
+		Button<GuiButton>(input, "pinwaku", 0, 0);
+		GameObject root = ScenePrefab<KySceneIap>();
+		Texts(root, "navi/label", "message");
+		root.GetComponent<KySceneIap>().SnCodeInputPrefab = input;
+		ScenePrefab<KyScene>();
+		KyScene menu = KyScene.Open("KyScene");
+		Frames(1);
+		List<bool> results = new List<bool>();
+		IapEventHandlers done = results.Add;
+		IAPManager.handler += done;
+		try
+		{
+			iap.launchPromotionCodeDialog(menu);
+			Frames(3);
+			Input.TypeText("1234567890");
+			Frames(2);
+			Tap(-60, -100);
+			Until(() => results.Count > 0);
+			Frames(1);
+		}
+		finally
+		{
+			IAPManager.handler -= done;
+		}
+
+		StandInServer.Request request = Server.Requests.Single();
+		Assert.Equal("/web002/kys/s/api/activity/activate", request.Path);
+		Assert.Equal("application/json", request.ContentType);
+		Assert.Equal("{\"protocol\":\"0.1\",\"data\":{\"user_identity\":\"USER_IDENTITY_PLACEHOLDER\",\"activity\":{\"serial_number\":\"1234567890\"}}}", request.Body);
+		Assert.Equal(new[] { false }, results);
+		Assert.Null(Current<KySceneIap>());
+		Assert.True(menu.enabled);
+		Assert.False(iap.hasPurchased());
+		// The flag that only a success reply stores is what hasPurchased reads.
+		EncryptedPlayerPrefs.SetInt(IAPManager.IAP_KEY, IAPManager.PURCHASED);
+		Assert.True(iap.hasPurchased());
+	}
+
+	[Fact]
 	public void GetIdFetchesANewIdAndScoreEncodePacksTheScores()
 	{
 		bool ok = false;
