@@ -106,6 +106,9 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> SceneObjects() { return sObjects.ToArray(); }
 
+		/// <summary>The scene's top objects in the order they were made, for the host's listing.</summary>
+		public static GameObject[] Roots() { return sObjects.FindAll(go => go.transform.parent == null).ToArray(); }
+
 		static IEnumerable<Component> Live()
 		{
 			foreach (GameObject go in sObjects.ToArray())

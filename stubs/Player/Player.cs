@@ -1,0 +1,183 @@
+// Stand-in for the Unity player (not Unity's code): makes the application objects, opens a prefab from the
+// resources folder (a scene through KyScene, anything else by instantiating it), runs it at 60 frames a second
+// with the input of a file, and prints the engine's log and the object tree at the end.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Player
+{
+	const string Usage = "usage: Player --resources DIR [--input FILE] [--frames N] NAME";
+
+	/// <summary>The application objects every scene reaches through their Instance.</summary>
+	static readonly string[] ApplicationObjects = { "KyApplication", "KyAudioManager", "ScreenFader", "KySoftKeys" };
+
+	public static int Main(string[] args)
+	{
+		return Run(args, Console.Out);
+	}
+
+	/// <summary>Runs the player with the command line's arguments, writing to output; the exit status.</summary>
+	public static int Run(string[] args, TextWriter output)
+	{
+		string folder = null, inputFile = null, name = null;
+		int frames = 60;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--resources" && i + 1 < args.Length) folder = args[++i];
+			else if (args[i] == "--input" && i + 1 < args.Length) inputFile = args[++i];
+			else if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
+			else name = args[i];
+		}
+		if (folder == null || name == null)
+		{
+			output.WriteLine(Usage);
+			return 2;
+		}
+
+		Engine.Reset();
+		ResCache.ClearCache();
+		Resources.Clear();
+		Resources.Folder = folder;
+		Engine.LogWriter = output;
+		try
+		{
+			GameObject prefab = ResCache.GetResource(name) as GameObject;
+			if (prefab == null)
+			{
+				output.WriteLine("no prefab " + name + " in " + folder);
+				return 1;
+			}
+			Dictionary<int, List<string>> input = inputFile == null ? new Dictionary<int, List<string>>() : ReadInput(inputFile);
+			foreach (string type in ApplicationObjects)
+			{
+				MakeApplicationObject(type);
+			}
+			if (prefab.GetComponent<KyScene>() != null)
+			{
+				KyScene.Open(name);
+			}
+			else
+			{
+				Object.Instantiate(prefab);
+			}
+			for (int frame = 1; frame <= frames; frame++)
+			{
+				List<string> events;
+				if (input.TryGetValue(frame, out events))
+				{
+					foreach (string e in events)
+					{
+						Feed(e);
+					}
+				}
+				Engine.Step(1f / 60f);
+			}
+			output.WriteLine("--- after " + frames + " frames ---");
+			foreach (GameObject root in Engine.Roots())
+			{
+				PrintTree(root.transform, "", output);
+			}
+			return 0;
+		}
+		finally
+		{
+			Engine.LogWriter = null;
+		}
+	}
+
+	/// <summary>Makes an application object from its prefab in the folder, else a bare object with the component.</summary>
+	static void MakeApplicationObject(string type)
+	{
+		Type component = typeof(KyScene).Assembly.GetType(type);
+		if (component == null)
+		{
+			return;
+		}
+		GameObject prefab = ResCache.GetResource(type) as GameObject;
+		GameObject obj = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject(type);
+		obj.name = type;
+		if (prefab == null)
+		{
+			obj.AddComponent(component);
+		}
+	}
+
+	/// <summary>
+	/// Reads the input file: one event a line, "FRAME down X Y", "FRAME move X Y", "FRAME up X Y" (finger 0 at a
+	/// screen point), "FRAME key KEYCODE" or "FRAME text TEXT", given to frame FRAME (the first frame is 1).
+	/// Blank lines and lines starting with # are skipped.
+	/// </summary>
+	static Dictionary<int, List<string>> ReadInput(string file)
+	{
+		Dictionary<int, List<string>> input = new Dictionary<int, List<string>>();
+		foreach (string raw in File.ReadAllLines(file))
+		{
+			string line = raw.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				continue;
+			}
+			string[] parts = line.Split(new char[] { ' ' }, 2);
+			int frame = int.Parse(parts[0]);
+			if (!input.ContainsKey(frame))
+			{
+				input[frame] = new List<string>();
+			}
+			input[frame].Add(parts.Length > 1 ? parts[1] : "");
+		}
+		return input;
+	}
+
+	/// <summary>Hands one input event to the engine for the coming frame.</summary>
+	static void Feed(string e)
+	{
+		string[] parts = e.Split(new char[] { ' ' }, 2);
+		string rest = parts.Length > 1 ? parts[1] : "";
+		switch (parts[0])
+		{
+		case "down":
+		case "move":
+		case "up":
+			string[] xy = rest.Split(' ');
+			TouchPhase phase = parts[0] == "down" ? TouchPhase.Began : parts[0] == "move" ? TouchPhase.Moved : TouchPhase.Ended;
+			Input.SetTouch(0, phase, new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+			break;
+		case "key":
+			Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
+			break;
+		case "text":
+			Input.TypeText(rest);
+			break;
+		default:
+			throw new FormatException("unknown input event: " + e);
+		}
+	}
+
+	/// <summary>One line an object: name, active or inactive, visible or hidden (when it has a renderer), local position and text.</summary>
+	static void PrintTree(Transform t, string indent, TextWriter output)
+	{
+		GameObject go = t.gameObject;
+		string line = indent + go.name + (go.activeSelf ? " active" : " inactive");
+		Renderer renderer = go.renderer;
+		if (renderer != null)
+		{
+			line += renderer.isVisible ? " visible" : " hidden";
+		}
+		Vector3 p = t.localPosition;
+		line += string.Format(CultureInfo.InvariantCulture, " ({0}, {1}, {2})", p.x, p.y, p.z);
+		SpriteTextCustom text = go.GetComponent<SpriteTextCustom>();
+		if (text != null)
+		{
+			line += " \"" + text.Text + "\"";
+		}
+		output.WriteLine(line);
+		foreach (Transform child in t)
+		{
+			PrintTree(child, indent + "  ", output);
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace KyGame.Tests;
+
+/// <summary>The Player's entry run on the small resource folders under Prefabs/.</summary>
+public class PlayerTests : EngineTest
+{
+	static string Run(int status, params string[] args)
+	{
+		StringWriter output = new StringWriter();
+		args[1] = Path.Combine(AppContext.BaseDirectory, "Prefabs", args[1]);
+		Assert.Equal(status, global::Player.Run(args, output));
+		return output.ToString();
+	}
+
+	[Fact]
+	public void AStageScriptMakesAndShowsItsObjectThenHalts()
+	{
+		string output = Run(0, "--resources", "stage", "--frames", "40", "stage");
+
+		Assert.EndsWith("stage(Clone) active (0, 0, 0)\n  ball active visible (40, -80, 0)\n    label active visible (0, 20, 0) \"hi\"\n", output);
+		Assert.Equal(5, GameObject.Find("stage(Clone)").GetComponent<KyCommandManager>().GetVariable("score"));
+	}
+
+	[Fact]
+	public void AMissingPrefabIsReportedWithAFailingStatus()
+	{
+		Assert.Contains("no prefab nothing", Run(1, "--resources", "stage", "nothing"));
+	}
+}
