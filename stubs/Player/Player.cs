@@ -13,7 +13,7 @@ public static class Player
 	const string Usage = "usage: Player --resources DIR [--input FILE] [--frames N] NAME";
 
 	/// <summary>The application objects every scene reaches through their Instance.</summary>
-	static readonly string[] ApplicationObjects = { "KyApplication", "KyAudioManager", "ScreenFader", "KySoftKeys" };
+	static readonly Type[] ApplicationObjects = { typeof(KyApplication), typeof(KyAudioManager), typeof(ScreenFader), typeof(KySoftKeys) };
 
 	public static int Main(string[] args)
 	{
@@ -52,7 +52,7 @@ public static class Player
 				return 1;
 			}
 			Dictionary<int, List<string>> input = inputFile == null ? new Dictionary<int, List<string>>() : ReadInput(inputFile);
-			foreach (string type in ApplicationObjects)
+			foreach (Type type in ApplicationObjects)
 			{
 				MakeApplicationObject(type);
 			}
@@ -90,19 +90,14 @@ public static class Player
 	}
 
 	/// <summary>Makes an application object from its prefab in the folder, else a bare object with the component.</summary>
-	static void MakeApplicationObject(string type)
+	static void MakeApplicationObject(Type type)
 	{
-		Type component = typeof(KyScene).Assembly.GetType(type);
-		if (component == null)
-		{
-			return;
-		}
-		GameObject prefab = ResCache.GetResource(type) as GameObject;
-		GameObject obj = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject(type);
-		obj.name = type;
+		GameObject prefab = ResCache.GetResource(type.Name) as GameObject;
+		GameObject obj = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject(type.Name);
+		obj.name = type.Name;
 		if (prefab == null)
 		{
-			obj.AddComponent(component);
+			obj.AddComponent(type);
 		}
 	}
 

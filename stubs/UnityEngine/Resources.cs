@@ -159,7 +159,14 @@ namespace UnityEngine
 			GameObject go = new GameObject(Str(e, "name") ?? "GameObject");
 			Engine.MakeAsset(go);
 			if (root == null) root = go;
-			if (parent != null) go.transform.parent = parent;
+			if (parent != null)
+			{
+				go.transform.parent = parent;
+				// a fresh parent set keeps world values; a prefab's values are local ones, none given meaning none
+				go.transform.localPosition = Vector3.zero;
+				go.transform.localRotation = Quaternion.identity;
+				go.transform.localScale = new Vector3(1, 1, 1);
+			}
 			go.tag = Str(e, "tag") ?? go.tag;
 			JsonElement v;
 			if (e.TryGetProperty("active", out v)) go.mActiveSelf = v.GetBoolean();

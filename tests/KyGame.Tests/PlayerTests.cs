@@ -26,6 +26,21 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void TheTestMenuResetsAndSavesTheRecordOfTheButtonTapped()
+	{
+		KySaveData.IntermitData1.StageIndex = 7;
+		KySaveData.Instance.Save(KySaveData.DataKind.Intermit1);
+
+		string output = Run(0, "--resources", "menu", "--input", Path.Combine(AppContext.BaseDirectory, "Prefabs", "menu", "reset.txt"), "KySceneGameTest");
+
+		Assert.Contains("KySceneGameTest(Clone) active (0, 0, 0)\n", output);
+		Assert.Contains("  kukireset active (80, 150, 0)\n    name active visible (0, 0, 0) \"reset 1\"\n", output);
+		Engine.Reset();
+		KySaveData.Load();
+		Assert.Equal(0, KySaveData.IntermitData1.StageIndex);
+	}
+
+	[Fact]
 	public void AMissingPrefabIsReportedWithAFailingStatus()
 	{
 		Assert.Contains("no prefab nothing", Run(1, "--resources", "stage", "nothing"));
