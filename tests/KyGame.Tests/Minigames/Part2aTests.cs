@@ -1,0 +1,131 @@
+using UnityEngine;
+using Xunit;
+
+namespace KyGame.Tests;
+
+/// <summary>Stage tests of the minigames of part 2 (Location .. Signal3).</summary>
+public class Part2aTests : StageTest
+{
+	/// <summary>Runs a stage call as the script's KyCommandFunction does.</summary>
+	void Call(string id, string func, object value = null)
+	{
+		new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager);
+	}
+
+	/// <summary>Makes the script wait at its start, so that only the stage's MoveFrame reaches a label.</summary>
+	void Hold()
+	{
+		var commands = new System.Collections.Generic.List<KyCommand> { new KyCommandWait() };
+		commands.AddRange(Manager.Commands);
+		Manager.Commands = commands.ToArray();
+	}
+
+	static void At(GameObject obj, float x, float y)
+	{
+		obj.transform.localPosition = new Vector3(x, y, 0);
+	}
+
+	GameObject Find(string name)
+	{
+		return Stage.transform.Find(name).gameObject;
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Yomau, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void LocationBoardingFromTheRightAfterTheWaitingMan(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode, 1000);
+		Hold();
+		Prefabs(new[] { "location/locationInsideMan" }, typeof(KyLocationInsideMan));
+		Prefabs(new[] { "location/location_07_02", "location/location_07_04", "location/location_07_05", "location/location_07_06", "location/location_07_11" });
+		Siblings("train0", "train1", "train2", "doorr", "train3", "dest", "traininside", "ah", "oh");
+		At(Child("doorl", null, typeof(KySpriteAnimation)), 32, 87);
+		foreach (string man in new[] { "man13", "man14", "man15" })
+		{
+			Child(man, null, typeof(KySpriteAnimation), typeof(KyLocationInsideMan));
+		}
+		GameObject waiting = Child("waitingman", null, typeof(KySpriteAnimation), typeof(KyLocationWaitingMan));
+		At(waiting, -60, -100);
+		GameObject omae = Child("omae", null, typeof(KySpriteAnimation), typeof(KyLocationOmae));
+		At(omae, 90, -140);
+		Script<KyLocation>("game");
+
+		for (int i = 0; i < 3000 && waiting.transform.localPosition.y < 90; i++)
+		{
+			Frames(1);
+		}
+		Drag(90, -200, 90, 200);
+		for (int i = 0; i < 3000 && JumpedTo != 1000; i++)
+		{
+			Frames(1);
+		}
+		Call("game", "OnFinish");
+
+		Assert.Equal(1000, JumpedTo);
+		Assert.Equal(result, Var("result"));
+	}
+
+	/// <summary>Runs the stage calls on the object id in order and gives "result" after them.</summary>
+	float Result(string id, params string[] funcs)
+	{
+		foreach (string func in funcs)
+		{
+			Call(id, func);
+		}
+		return Var("result");
+	}
+
+	void MakeResultStage(KyConst.GameMode mode)
+	{
+		NewStage(mode, 5000);
+		Hold();
+		Script<KyMakeResult>("maker");
+		Frames(1);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Level1)]
+	[InlineData(KyConst.GameMode.Yomanai)]
+	public void MakeResultChoicesSetTheModesValue(KyConst.GameMode mode)
+	{
+		bool y = mode == KyConst.GameMode.Yomanai;
+		MakeResultStage(mode);
+
+		Assert.Equal(y ? 0 : 3, Result("maker", "SelectBook"));
+		Assert.Equal(y ? 3 : 1, Result("maker", "Crossingquiz_SelectO"));
+		Assert.Equal(y ? 3 : 0, Result("maker", "TooFastOrega"));
+		Assert.Equal(y ? 10 : 0, Var("secret"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Level1)]
+	[InlineData(KyConst.GameMode.Yomanai)]
+	public void MakeResultScoresWhatTheStageReported(KyConst.GameMode mode)
+	{
+		bool y = mode == KyConst.GameMode.Yomanai;
+		MakeResultStage(mode);
+
+		Assert.Equal(y ? 0 : 3, Result("maker", "Level1", "SleepyMakeResult"));
+		Assert.Equal(y ? 3 : 0, Result("maker", "MaxLay", "MoveDefault", "SleepyMakeResult"));
+		Assert.Equal(3, Result("maker", "SelectO", "SelectX", "Marubatu_MakeResult"));
+		Assert.Equal(y ? 0 : 3, Result("maker", "HoldUp_IsEarlyHandUp", "HoldUp_Up", "HoldUp_MakeResult"));
+		Assert.Equal(y ? 3 : 0, Result("maker", "HoldUp_Front", "HoldUp_MakeResult"));
+		Assert.Equal(13, Var("secret"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Level1, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void MakeResultSnowWhiteKissedAtTheCentre(KyConst.GameMode mode, float result)
+	{
+		MakeResultStage(mode);
+		Call("maker", "SnowWhite_StartState");
+		Call("maker", "SnowWhite_LookCenter");
+		Call("maker", "SnowWhite_ApproachRight");
+		Frames(2);
+
+		Assert.Equal(5000, JumpedTo);
+		Assert.Equal(result, Result("maker", "SnowWhite_MakeResult"));
+	}
+}
