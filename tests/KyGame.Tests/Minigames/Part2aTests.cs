@@ -20,6 +20,12 @@ public class Part2aTests : StageTest
 		Manager.Commands = commands.ToArray();
 	}
 
+	/// <summary>Lets the player drag the object, as the script's BeginDrag does.</summary>
+	void BeginDrag(string id)
+	{
+		new KyCommandBeginDrag { Id = id, Factor = 1 }.Execute(Manager);
+	}
+
 	static void At(GameObject obj, float x, float y)
 	{
 		obj.transform.localPosition = new Vector3(x, y, 0);
@@ -127,5 +133,100 @@ public class Part2aTests : StageTest
 
 		Assert.Equal(5000, JumpedTo);
 		Assert.Equal(result, Result("maker", "SnowWhite_MakeResult"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, KyConst.YomanaiChoice.HersLeftHitoRight)]
+	[InlineData(KyConst.GameMode.Yomanai, KyConst.YomanaiChoice.HersLeft)]
+	public void GazeDraggedToTheBreastForSevenSeconds(KyConst.GameMode mode, KyConst.YomanaiChoice result)
+	{
+		NewStage(mode);
+		Child("gaze", null, typeof(KyMesenSisen));
+		Frames(1);
+		BeginDrag("gaze");
+		Drag(0, 0, 0, 60);
+		Seconds(7.5f);
+		Call("gaze", "OnJudge");
+
+		Assert.Equal((float)result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, KyConst.YomanaiChoice.HersLeftHitoRight)]
+	[InlineData(KyConst.GameMode.Yomanai, KyConst.YomanaiChoice.HersLeft)]
+	public void PassagesideSteppingAsideSoonAfterTheArmWaves(KyConst.GameMode mode, KyConst.YomanaiChoice result)
+	{
+		NewStage(mode, 6200);
+		Hold();
+		Prefabs(new[] { "passageside/passageside_06_11", "passageside/passageside_06_12", "passageside/passageside_06_13", "passageside/passageside_06_21", "passageside/passageside_06_22", "passageside/passageside_06_23" });
+		Siblings("hito_arm1", "hito_arm2", "hito_arm3", "hito_body0", "hito_body1", "hito_body2", "hito_face0", "hito_face1");
+		Script<KyPassageside>("passage");
+		Seconds(5.5f);
+		Call("passage", "OmaeGoRight");
+		Call("passage", "HitoOut");
+		Manager.SetVariable("state", 2);
+		Frames(2);
+		Call("passage", "MakeResult");
+
+		Assert.Equal(6200, JumpedTo);
+		Assert.Equal((float)result, Var("result"));
+	}
+
+	[Fact]
+	public void PinocchioAllTenAnswersRight()
+	{
+		NewStage();
+		for (int i = 0; i < 7; i++)
+		{
+			Siblings("noseHead" + i, "noseBody" + i);
+		}
+		Script<KyPinocchio>("pinocchio");
+		Frames(1);
+		string answers = "nnpppppnp";
+		foreach (char answer in answers)
+		{
+			Call("pinocchio", answer == 'n' ? "nothing" : "plus");
+			Seconds(1);
+			Call("pinocchio", "StateChange");
+		}
+		Call("pinocchio", "plus");
+		Call("pinocchio", "MakeResult");
+
+		Assert.Equal(3, Var("result"));
+	}
+
+	[Fact]
+	public void PreventDangerBumpingTheRightNeighbourThenSitting()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 1000, 3000);
+		Hold();
+		Prefabs(new[] { "howtowait/howtowait_05_04", "howtowait/howtowait_05_05" });
+		Siblings("other1", "other2", "omae1");
+		At(Find("other1"), -150, 0);
+		At(Find("other2"), 150, 0);
+		At(Script<KyPreventDanger>("omae").gameObject, 96, 0);
+		Frames(1);
+		Call("omae", "OnEnableCollision");
+		BeginDrag("omae");
+		Drag(0, 0, 30, 0);
+		Call("omae", "OnMoveBackToSit");
+		Seconds(1.5f);
+
+		Assert.Equal(170, Find("other2").transform.localPosition.x, 1);
+		Assert.Equal(-4, Find("omae").transform.localPosition.x, 1);
+		Assert.Equal(1000, JumpedTo);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 0)]
+	[InlineData(KyConst.GameMode.Yomanai, 3)]
+	public void QuizTheStagesChoiceIsTheResult(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode);
+		Script<KyQuiz>("quiz");
+		Frames(1);
+		Call("quiz", "SetResult", "0");
+
+		Assert.Equal(result, Var("result"));
 	}
 }
