@@ -229,4 +229,70 @@ public class Part2aTests : StageTest
 
 		Assert.Equal(result, Var("result"));
 	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void Ramenshop2WalkingOutToTheRight(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode, 6000);
+		Hold();
+		Siblings("uptrigger");
+		Child("omae", null, typeof(KySpriteAnimation), typeof(KyRamenshop2StandingOmae));
+		Frames(1);
+		Manager.SetVariable("omaestate", 2);
+		Frames(1);
+		BeginDrag("omae");
+		Drag(0, 0, 150, 0);
+		Seconds(5.5f);
+		Call("omae", "OnFinish");
+
+		Assert.Equal(6000, JumpedTo);
+		Assert.Null(Stage.transform.Find("uptrigger"));
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Normal, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void RiceCakeStrikingInTheTimingWindow(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode);
+		Siblings("moji1", "moji2", "moji3", "moji4", "young_hand1", "young_hand2", "young_hand3", "old_hand1", "old_hand2", "old_hand3", "omae_hand1_1", "omae_hand1_2", "omae_hand1_3");
+		Script<KyRiceCake>("ricecake");
+		for (int i = 0; i < 600 && Var("timing") != 1; i++)
+		{
+			Frames(1);
+		}
+		Assert.Equal(1, Var("timing"));
+		Call("ricecake", "OmaeSuccess");
+
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Normal, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 1)]
+	public void RiceCakeMalletManSixSuccessfulStrikes(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode);
+		KyRiceCakeMalletMan mallet = Script<KyRiceCakeMalletMan>("mallet");
+		mallet.Textures = new[] { new Texture { width = 80, height = 120 }, new Texture { width = 80, height = 90 } };
+		mallet.Frames = new[] { new KyRiceCakeMalletMan.FrameInfo { TextureIndex = 0, Interval = 0.7f }, new KyRiceCakeMalletMan.FrameInfo { TextureIndex = 1, Interval = 0.3f } };
+		mallet.AnimationLoop = true;
+		int downs = 0;
+		for (int i = 0; i < 600 && downs < 6; i++)
+		{
+			float before = Var("hammerdown");
+			Frames(1);
+			if (before == 0 && Var("hammerdown") == 1)
+			{
+				Manager.SetVariable("success", ++downs);
+			}
+		}
+		Call("mallet", "OnFinish");
+
+		Assert.Equal(0.1f, mallet.Frames[0].Interval, 3);
+		Assert.Equal(result, Var("result"));
+	}
 }
