@@ -295,4 +295,63 @@ public class Part2aTests : StageTest
 		Assert.Equal(0.1f, mallet.Frames[0].Interval, 3);
 		Assert.Equal(result, Var("result"));
 	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void SakeStoppedWithTheCupFull(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode);
+		Siblings("wave1", "wave2", "spray1", "spray2");
+		Child("intheglass", null, typeof(SpriteSimple));
+		Child("sake", null, typeof(KySake), typeof(KySakeSpray));
+		Frames(1);
+		Call("sake", "OnStartWave");
+		Seconds(7.5f);
+		Call("sake", "MakeResultData");
+
+		Assert.Equal(156, Find("intheglass").GetComponent<SpriteSimple>().Size.y, 0);
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Fact]
+	public void SateliteDriftsUntilMoveIsSet()
+	{
+		NewStage();
+		Siblings("satelite");
+		Script<KySatelite>("game");
+		Seconds(1);
+		Vector3 drifted = Find("satelite").transform.localPosition;
+		Manager.SetVariable("move", 1);
+		Seconds(1);
+
+		Assert.Equal(-80, drifted.x, 0);
+		Assert.Equal(-120, drifted.y, 0);
+		Assert.Equal(drifted, Find("satelite").transform.localPosition);
+	}
+
+	[Fact]
+	public void ShockingEveryLineAnsweredRight()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 6000);
+		Hold();
+		Prefabs(System.Array.ConvertAll("_11_01 _11_02 _11_03 _11_04 _11_05 _11_06 _12_01 _12_02 _12_03 _12_04 _12_05 _12_06 _13_02 _02_02 _10_09 _10_02 _07_01 _07_02 _10_11 _10_12 HandFan Clap".Split(' '), name => "shocking/shocking" + name));
+		Siblings("studiobg", "sideflower", "table", "omaehead1", "omaebody", "rightarm1", "leftarm1", "subtitlebg", "up", "buttons");
+		Script<KyShocking>("talk");
+		// One press a second into each of the host's lines that has a right answer.
+		var presses = new (float time, string button)[] { (3.5f, "Up"), (8.5f, "Up"), (13.5f, "Up"), (16, "Up"), (18.5f, "Up"), (21, "Up"), (26, "Up"), (31, "Down"), (41, "Left"), (56, "Right"), (58.5f, "Left") };
+		float now = 0;
+		foreach (var press in presses)
+		{
+			Seconds(press.time - now);
+			now = press.time;
+			Call("talk", press.button + "Button");
+		}
+		Seconds(65 - now);
+		Call("talk", "MakeResult");
+
+		Assert.Equal(1, Var("up2"));
+		Assert.Equal(6000, JumpedTo);
+		Assert.Equal(3, Var("result"));
+	}
 }
