@@ -354,4 +354,46 @@ public class Part2aTests : StageTest
 		Assert.Equal(6000, JumpedTo);
 		Assert.Equal(3, Var("result"));
 	}
+
+	void StarStage(KyConst.GameMode mode, float omaeX)
+	{
+		NewStage(mode, 4000);
+		Hold();
+		Siblings("omae", "hito0", "hito1", "hito2", "TextBox", "moji0", "moji1", "star0", "star1", "star2", "star3", "star4");
+		At(Find("omae"), omaeX, 0);
+	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.Tamoring, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void ShootingStarSlowedToStayForTheThirdWish(KyConst.GameMode mode, float result)
+	{
+		StarStage(mode, -280);
+		Prefabs(new[] { "shooting_star/hito" });
+		Script<KyShootingStar>("game");
+		Frames(1);
+		for (int i = 0; i < 3; i++)
+		{
+			Tap(0, 0);
+		}
+		Seconds(14);
+
+		Assert.InRange(Find("omae").transform.localPosition.x, 200, 295);
+		Assert.NotNull(Stage.transform.Find("hito2"));
+		Assert.Equal(4000, JumpedTo);
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Fact]
+	public void ShootingStar2TappedButGoneBeforeTheFirstWish()
+	{
+		StarStage(KyConst.GameMode.KukiYomi, 200);
+		Script<KyShootingStar2>("game");
+		Frames(1);
+		Tap(0, 0);
+		Seconds(3);
+
+		Assert.Equal(4000, JumpedTo);
+		Assert.Equal(3, Var("result"));
+	}
 }
