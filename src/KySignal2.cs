@@ -149,6 +149,7 @@ public class KySignal2 : KyScriptObject
 
                     //歩き終了
                     mIsWalkingOmae = false;
+                    mAcrossSuccess = true;
                     //歩かないとき用止める
                     mOmae.GetComponent<SpriteTexAnim>().Animations[1].Loop = SpriteTexAnim.AnimLoop.None;
                     mOmae.transform.localPosition = new Vector3(mOmae.transform.localPosition.x, 40, 9);

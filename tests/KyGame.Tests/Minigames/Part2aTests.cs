@@ -396,4 +396,46 @@ public class Part2aTests : StageTest
 		Assert.Equal(4000, JumpedTo);
 		Assert.Equal(3, Var("result"));
 	}
+
+	[Theory]
+	[InlineData(KyConst.GameMode.KukiYomi, 3)]
+	[InlineData(KyConst.GameMode.Yomanai, 0)]
+	public void SidestepFourRoundsOutAndBack(KyConst.GameMode mode, float result)
+	{
+		NewStage(mode, 9000);
+		Hold();
+		Siblings(System.Array.ConvertAll("01 02_01 02_02 02_03 02_04 02_05 02_06 02_10 02_11 03_01 03_02 03_03 03_04 03_05 04_01 04_02 05_01 05_02 05_03 05_04 05_05".Split(' '), name => "sidestep_" + name));
+		Script<KySidestep>("game");
+		Frames(1);
+		foreach (char step in "RLLRRLLRRLLRRLLR")
+		{
+			Call("game", step == 'R' ? "OnStartMoveRight" : "OnStartMoveLeft");
+			Seconds(0.5f);
+		}
+		Call("game", "OnEvaluation");
+		Seconds(1.6f);
+
+		Assert.Equal(9000, JumpedTo);
+		Assert.Equal(result, Var("result"));
+	}
+
+	[Fact]
+	public void Signal2BoostedAcrossInUnderSevenSeconds()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 5500, 5700);
+		Hold();
+		Prefabs(new[] { "signal2/signal2_02_01", "signal2/signal2_02_02", "signal2/signal2_02_03", "signal2/signal2_02_04", "signal2/signal2_04" });
+		Siblings("omae");
+		At(Find("omae"), 0, -60);
+		Script<KySignal2Car>("car");
+		Script<KySignal2>("game");
+		Seconds(1.5f);
+		Drag(0, -200, 0, 200);
+		Seconds(5);
+		Call("game", "SetResult");
+
+		Assert.Equal(40, Find("omae").transform.localPosition.y);
+		Assert.Equal(5700, JumpedTo);
+		Assert.Equal(3, Var("result"));
+	}
 }
