@@ -438,4 +438,30 @@ public class Part2aTests : StageTest
 		Assert.Equal(5700, JumpedTo);
 		Assert.Equal(3, Var("result"));
 	}
+
+	[Fact]
+	public void Signal3TurnsRightLeftRightThenWalkedAcross()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 2100, 2300, 2500, 4900, 5000);
+		Hold();
+		Siblings("omae_walking", "boy", "girl");
+		At(Find("omae_walking"), 0, -95);
+		Script<KySignal3>("game");
+		Frames(1);
+		foreach (string func in new[] { "OmaeTurnRight", "OmaeTurnLeft", "OmaeTurnRight", "DoWalkOmae" })
+		{
+			Call("game", func);
+		}
+		Frames(2);
+		Assert.Equal(2300, JumpedTo);
+		for (int i = 0; i < 4; i++)
+		{
+			Drag(0, -220, 0, 220);
+		}
+		Call("game", "SetResult");
+
+		Assert.Equal(55, Find("omae_walking").transform.localPosition.y);
+		Assert.Equal(5000, JumpedTo);
+		Assert.Equal(3, Var("result"));
+	}
 }
