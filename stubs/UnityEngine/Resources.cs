@@ -104,7 +104,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+			if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.IsLiteral) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly == typeof(Object).Assembly;
 		}
 
@@ -222,7 +222,10 @@ namespace UnityEngine
 					return null;
 				}
 				if (e.TryGetProperty("asset", out v)) return Resources.Load(v.GetString(), type);
-				object plain = Activator.CreateInstance(FindType(Str(e, "type")) ?? type, true);
+				Type pt = FindType(Str(e, "type")) ?? type;
+				// a class without a constructor taking nothing (KyVariable) is made blank and filled from the JSON
+				object plain = pt.GetConstructor(Fields, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(pt, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(pt);
 				Fill(plain, e, refs, root);
 				return plain;
 			}
