@@ -104,7 +104,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) return false;
+			if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.IsLiteral) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.DeclaringType.Assembly == typeof(Object).Assembly;
 		}
 
@@ -159,7 +159,14 @@ namespace UnityEngine
 			GameObject go = new GameObject(Str(e, "name") ?? "GameObject");
 			Engine.MakeAsset(go);
 			if (root == null) root = go;
-			if (parent != null) go.transform.parent = parent;
+			if (parent != null)
+			{
+				go.transform.parent = parent;
+				// a fresh parent set keeps world values; a prefab's values are local ones, none given meaning none
+				go.transform.localPosition = Vector3.zero;
+				go.transform.localRotation = Quaternion.identity;
+				go.transform.localScale = new Vector3(1, 1, 1);
+			}
 			go.tag = Str(e, "tag") ?? go.tag;
 			JsonElement v;
 			if (e.TryGetProperty("active", out v)) go.mActiveSelf = v.GetBoolean();
@@ -215,7 +222,10 @@ namespace UnityEngine
 					return null;
 				}
 				if (e.TryGetProperty("asset", out v)) return Resources.Load(v.GetString(), type);
-				object plain = Activator.CreateInstance(FindType(Str(e, "type")) ?? type, true);
+				Type pt = FindType(Str(e, "type")) ?? type;
+				// a class without a constructor taking nothing (KyVariable) is made blank and filled from the JSON
+				object plain = pt.GetConstructor(Fields, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(pt, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(pt);
 				Fill(plain, e, refs, root);
 				return plain;
 			}
