@@ -1,0 +1,152 @@
+using UnityEngine;
+using Xunit;
+
+namespace KyGame.Tests;
+
+public class Elevator3Tests : StageTest
+{
+	[Fact]
+	public void HoldingOpenKeepsTheDoorOpenAndLettingGoClosesItByTimeout()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 3000, 6000);
+		Siblings("omae", "omaearm", "hito1", "hito2", "hito3", "hito4", "hito5", "hito6", "crashedhito", "crashedomae", "ah");
+		Child("door").transform.localPosition = new Vector3(-110, 0, 40);
+		GameObject.Find("omaearm").transform.localPosition = new Vector3(159, -81, 0);
+		GameObject.Find("omae").transform.localPosition = new Vector3(210, -43, 20);
+		GameObject script = Child("script", null, typeof(KyElevator3), typeof(KyElevator3Door), typeof(KyElevator3Omae));
+		Seconds(8);
+
+		Assert.Equal(145, GameObject.Find("door").transform.localPosition.x);
+		Assert.Equal(-400, GameObject.Find("hito1").transform.localPosition.x);
+		script.SendMessage("OnFinish", null);
+		Assert.Equal(3, Var("result"));
+
+		GameObject.Find("omaearm").transform.localPosition = new Vector3(250, -81, 0);
+		Seconds(4);
+		script.SendMessage("OnFinish", null);
+		Assert.Equal(-110, GameObject.Find("door").transform.localPosition.x);
+		Assert.Equal(0, Var("result"));
+		Assert.Equal(0, JumpedTo);
+	}
+}
+
+public class Elevator4Tests : StageTest
+{
+	GameObject Setup(KyConst.GameMode mode, float armX)
+	{
+		NewStage(mode, 5000);
+		Prefabs(new[] { "elevator4/elevator4_03", "elevator4/elevator4_03_", "elevator4/elevator4_04", "elevator4/elevator4_04_", "elevator4/elevator4_05", "elevator4/elevator4_05_", "elevator4/elevator4_06", "elevator4/elevator4_06_", "elevator4/elevator4_07", "elevator4/elevator4_08", "elevator4/elevator4_09", "elevator4/elevator4_10" });
+		Siblings("crash", "omaearm");
+		Child("door").transform.localPosition = new Vector3(110, 0, 40);
+		GameObject.Find("omaearm").transform.localPosition = new Vector3(armX, -80, 0);
+		return Child("script", null, typeof(KyElevator4), typeof(KyElevator4Door));
+	}
+
+	[Fact]
+	public void ClosingBeforeTheZombieArrivesGivesThree()
+	{
+		Setup(KyConst.GameMode.KukiYomi, 200);
+		Seconds(1.3f);
+		Assert.Equal(-110, GameObject.Find("door").transform.localPosition.x);
+		Assert.Equal(0, JumpedTo);
+		Seconds(2.5f);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(5000, JumpedTo);
+	}
+
+	[Fact]
+	public void YomanaiHoldingOpenForTheZombieGivesThree()
+	{
+		Setup(KyConst.GameMode.Yomanai, 159);
+		Seconds(3);
+		Assert.Equal(1, Var("result"));
+		Seconds(10);
+		Assert.Equal(-110, GameObject.Find("door").transform.localPosition.x);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(5000, JumpedTo);
+	}
+}
+
+public class EntranceTests : StageTest
+{
+	[Theory]
+	[InlineData(false, 3)]
+	[InlineData(true, -1)]
+	public void AnsweringTheSixthNameGivesThreeUnlessAnsweredEarlier(bool early, float result)
+	{
+		NewStage();
+		Siblings("callname1", "callname2", "callname3", "callname4", "callname5", "callname6", "callframe", "hi1", "hi2");
+		GameObject script = Script<KyEntrance>().gameObject;
+		Manager.SetVariable("result", -1);
+		Seconds(2);
+		if (early) script.SendMessage("OmaeResponse", null);
+		Seconds(13);
+		script.SendMessage("OmaeResponse", null);
+		Assert.Equal(result, Var("result"));
+	}
+}
+
+public class EyesTestTests : StageTest
+{
+	[Fact]
+	public void FourRightSwipesAndNoneOnTheLastRingGiveThree()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 6000);
+		Prefabs(new[] { "eyestest/eyestest1", "eyestest/eyestest2", "eyestest/eyestest3", "eyestest/eyestest4", "eyestest/eyestest5" });
+		GameObject script = Script<KyEyesTest>().gameObject;
+		foreach (int direction in new[] { 1, 2, 3, 1 })
+		{
+			Seconds(1);
+			Manager.SetVariable("eventvalue", direction);
+			script.SendMessage("OnCheckEvent", null);
+			Seconds(1.5f);
+		}
+		Assert.Equal(0, JumpedTo);
+		Seconds(2.7f);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(6000, JumpedTo);
+	}
+}
+
+public class FlowershowerTests : StageTest
+{
+	[Fact]
+	public void ThrowingAtFiveAndAHalfSecondsGivesThree()
+	{
+		NewStage();
+		Prefabs(new[] { "flowershower/scrapOmae", "flowershower/flowershower_05", "flowershower/flowershower_06" });
+		Siblings("omae");
+		Script<KyFlowershower>();
+		Manager.SetVariable("result", -1);
+		Seconds(5.5f);
+		Assert.Equal(-1, Var("result"));
+		Tap(0, 0);
+		Assert.Equal(3, Var("result"));
+		Frames(30);
+		Assert.True(GameObject.Find("scrap800").transform.localPosition.y > -70);
+	}
+}
+
+public class FriskTests : StageTest
+{
+	[Fact]
+	public void TwoShakesGiveTwoMintsAndThree()
+	{
+		NewStage(KyConst.GameMode.Hachoi, 6000);
+		Prefabs(new[] { "frisk/frisk_02" });
+		Siblings("omae", "frisk0", "frisk1", "frisk2");
+		GameObject script = Script<KyFrisk>().gameObject;
+		Frames(1);
+		for (int i = 0; i < 2; i++)
+		{
+			script.SendMessage("HandMove", null);
+			Seconds(0.5f);
+		}
+		Assert.Equal(new Vector3(56, 107, 10), GameObject.Find("omae").transform.localPosition);
+		script.SendMessage("MakeResult", null);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(0, JumpedTo);
+		Seconds(10);
+		Assert.Equal(6000, JumpedTo);
+	}
+}
