@@ -150,3 +150,112 @@ public class FriskTests : StageTest
 		Assert.Equal(6000, JumpedTo);
 	}
 }
+
+public class FusionTests : StageTest
+{
+	void Setup(KyConst.GameMode mode)
+	{
+		NewStage(mode, 1000, 2000);
+		Prefabs(new[] { "fusion/fusion_01_01", "fusion/fusion_01_02" });
+		Prefabs(new[] { "fusion/explosion" }, typeof(KyFusionExplosion));
+		Siblings("head", "legs", "chest", "leftshoulder", "rightshoulder", "leftupperarm", "rightupperarm", "leftlowerarm", "rightlowerarm", "leftfist", "rightfist",
+			"planehead", "leftwing", "rightwing", "leftredfire", "rightredfire", "headgrayfire", "leftgrayfire", "rightgrayfire", "smog1", "smog2", "check_transformation");
+		GameObject.Find("head").transform.localPosition = new Vector3(100, 300, 10);
+		GameObject.Find("legs").transform.localPosition = new Vector3(100, -300, 10);
+		GameObject.Find("chest").transform.localPosition = new Vector3(-100, 0, 5);
+		Child("script", null, typeof(KyFusion), typeof(KyFusionOmae));
+		Seconds(1);
+	}
+
+	[Fact]
+	public void DockingTheChestInTheCentreGivesThree()
+	{
+		Setup(KyConst.GameMode.KukiYomi);
+		Drag(0, 0, 200, 0);
+		Seconds(9);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(100, GameObject.Find("chest").transform.localPosition.x);
+		Seconds(5);
+		Assert.Equal(2000, JumpedTo);
+	}
+
+	[Fact]
+	public void YomanaiMissingAfterADragGivesTwoAndTheRobotExplodes()
+	{
+		Setup(KyConst.GameMode.Yomanai);
+		Drag(0, 0, -20, 0);
+		Seconds(9);
+		Assert.Equal(2, Var("result"));
+		Seconds(8);
+		Manager.SetVariable("frame", 0);
+		Seconds(3);
+		Assert.Equal(1000, JumpedTo);
+		Assert.True(GameObject.Find("chest").transform.localPosition.y < -350);
+	}
+}
+
+public class GivemeTests : StageTest
+{
+	[Fact]
+	public void SwipingLeftGivesThreeAndALaterSwipeUpTakesItBack()
+	{
+		NewStage(KyConst.GameMode.Tadashii);
+		GameObject omae = Child("omae", null, typeof(KyGiveme), typeof(SpriteTexAnim));
+		Frames(2);
+		Drag(0, 0, -100, 0, 4);
+		Seconds(0.6f);
+		Assert.Equal(2, Var("temp"));
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(new Vector3(-160, -90, 2), omae.transform.localPosition);
+
+		Drag(0, 0, 0, 100, 4);
+		Assert.Equal(0, Var("temp"));
+		Assert.Equal(0, Var("result"));
+	}
+}
+
+public class GoodListenerTests : StageTest
+{
+	[Fact]
+	public void NoddingInThreeOfTheFourPausesGivesTwo()
+	{
+		NewStage();
+		for (int i = 1; i <= 12; i++) Siblings("moji_" + i);
+		Siblings("agree1", "agree2", "agree3", "agree4", "textbox1", "textbox2", "onna1", "onna2");
+		Script<KyGoodListener>();
+		Manager.SetVariable("result", -1);
+		Seconds(7.2f);
+		for (int i = 0; i < 3; i++)
+		{
+			Manager.SetVariable("temp", 1);
+			Seconds(0.5f);
+			Manager.SetVariable("temp", 0);
+			Seconds(7.83f);
+		}
+		Assert.Equal(-1, Var("result"));
+		Seconds(4);
+		Assert.Equal(2, Var("result"));
+	}
+}
+
+public class GraduationTests : StageTest
+{
+	[Fact]
+	public void SayingHaiWhileTheOmaePromptShowsGivesThree()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 2075);
+		for (int i = 1; i <= 8; i++) Siblings("hi" + i);
+		Child("rect1", null, typeof(SpriteSimple));
+		KyGraduation script = Child("prefab", null, typeof(KyGraduation)).GetComponent<KyGraduation>();
+		script.CharTimespan = script.WaitTimespan = script.ResponseTimespan = 0.05f;
+		SpriteTextCustom text = Child("text_prefab0", script.gameObject, typeof(SpriteTextCustom)).GetComponent<SpriteTextCustom>();
+		Child("text_prefab1", script.gameObject, typeof(SpriteTextCustom));
+		Manager.SetVariable("result", -1);
+		for (int i = 0; i < 60 * 30 && text.Text != KyText.GetText(2040); i++) Frames(1);
+
+		script.gameObject.SendMessage("HiResponse", null);
+		Assert.Equal(3, Var("result"));
+		Seconds(1.3f);
+		Assert.Equal(2075, JumpedTo);
+	}
+}
