@@ -259,3 +259,117 @@ public class GraduationTests : StageTest
 		Assert.Equal(2075, JumpedTo);
 	}
 }
+
+public class HellrhythmTests : StageTest
+{
+	[Fact]
+	public void KickingEachStackAsTheLastStoneLandsGivesThree()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 5700);
+		Siblings("omae_0", "omae_1", "omae_2", "hand", "score_0", "score_1", "score_2", "score_3", "score_bg", "result_0", "result_1");
+		for (int i = 0; i < 7; i++) Siblings("stone_" + i);
+		Script<KyHellrhythm>();
+		Transform top = GameObject.Find("stone_6").transform;
+		for (int stack = 0; stack < 3; stack++)
+		{
+			for (int i = 0; i < 600 && top.localPosition.x != -130; i++) Frames(1);
+			Frames(23);
+			Tap(0, 0);
+		}
+		Seconds(1.5f);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(5700, JumpedTo);
+	}
+}
+
+public class Herbivorous2Tests : StageTest
+{
+	[Fact]
+	public void StandingUpOnceGivesTwoAndWalkingLeftGivesZero()
+	{
+		NewStage();
+		GameObject omae = Child("omae", null, typeof(KyHerbivorous2), typeof(SpriteTexAnim));
+		Manager.SetVariable("result", 3);
+		Frames(2);
+		Drag(0, 0, 0, 40, 4);
+		Assert.Equal(14, omae.transform.localPosition.y);
+		omae.SendMessage("MakeResult", null);
+		Assert.Equal(2, Var("result"));
+
+		Drag(0, 0, -60, 0, 6);
+		Assert.Equal(70, omae.transform.localPosition.x);
+		Assert.Equal(0, Var("result"));
+	}
+}
+
+public class HeroTests : StageTest
+{
+	[Fact]
+	public void TalkingAfterTheIntroductionsGivesThree()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 5700, 6000);
+		Siblings("omae", "textbox1", "omae_moji", "yellow_moji", "red_moji", "blue_moji", "appearance", "kime_moji", "effect1", "effect2", "textbox");
+		for (int i = 0; i < 5; i++) Siblings("yellow" + i, "red" + i, "blue" + i);
+		Script<KyHero>();
+		Manager.SetVariable("result", -1);
+		Seconds(11);
+		Touch(TouchPhase.Began, 0, 0);
+		Seconds(0.25f);
+		Touch(TouchPhase.Ended, 0, 0);
+		Frames(1);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(3, GameObject.Find("omae").GetComponent<KySpriteAnimation>().AnimationIndex);
+		Assert.Equal(0, JumpedTo);
+	}
+}
+
+public class HeroBTests : StageTest
+{
+	[Fact]
+	public void SpreadingTwoFingersGrowsTheHeroForThreeAndTheSecret()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 6000);
+		Siblings("omae", "omaebox", "omaemoji2", "omaemoji3", "omaemoji4", "yellow3", "yellow5", "red3", "red5", "blue3", "blue5");
+		Script<KyHeroB>();
+		Seconds(2);
+		Assert.Equal(1, Var("result"));
+		Touch(TouchPhase.Began, -30, 0);
+		Touch(TouchPhase.Began, 30, 0, 1);
+		Frames(1);
+		Touch(TouchPhase.Ended, -30, 0);
+		Touch(TouchPhase.Ended, 30, 0, 1);
+		Frames(1);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(23, Var("secret"));
+		Seconds(1.5f);
+		Assert.Equal(new Vector3(235.2f, 465.6f, 1), GameObject.Find("omae").transform.localScale);
+		Seconds(5);
+		Assert.Equal(6000, JumpedTo);
+	}
+}
+
+public class HiyashiTests : StageTest
+{
+	[Fact]
+	public void ExactlyFiveShakesThenStillGivesThree()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 3000, 6000);
+		Prefabs(new[] { "hiyashi/hiyashi_03_02" });
+		Siblings("ase", "effect");
+		for (int i = 0; i < 7; i++) Siblings("omae" + i, "dish" + i, "doodle" + i, "zaru" + i);
+		GameObject script = Script<KyHiyashi>().gameObject;
+		Frames(1);
+		for (int i = 0; i < 5; i++)
+		{
+			script.SendMessage("UpMotion", null);
+			Seconds(0.3f);
+			script.SendMessage("DownMotion", null);
+			Seconds(0.3f);
+		}
+		Assert.Equal(0, JumpedTo);
+		Seconds(3);
+		Assert.Equal(3000, JumpedTo);
+		script.SendMessage("MakeResult", null);
+		Assert.Equal(3, Var("result"));
+	}
+}
