@@ -373,3 +373,69 @@ public class HiyashiTests : StageTest
 		Assert.Equal(3, Var("result"));
 	}
 }
+
+public class HomerunBallTests : StageTest
+{
+	[Fact]
+	public void JumpingIntoTheBallHitsItForThreeAndTheSecret()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 4000, 4500);
+		Siblings("omae0", "omae1", "ball");
+		GameObject ball = GameObject.Find("ball");
+		ball.transform.localPosition = new Vector3(200, 100, 0);
+		GameObject script = Script<KyHomerunBall>().gameObject;
+		Seconds(1);
+		Drag(0, 0, 0, 60, 4);
+		Assert.True(GameObject.Find("omae0").GetComponent<KyJumpTweener>().Jumping);
+		Seconds(0.4f);
+		ball.transform.localPosition = new Vector3(40, 100, 0);
+		Frames(2);
+		Assert.Equal(4500, JumpedTo);
+		script.SendMessage("HitBallOmae", null);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(5, Var("secret"));
+	}
+}
+
+public class HomingSmokeTests : StageTest
+{
+	[Fact]
+	public void SmokeDriftingAtOmaeMakesHimMoveAndOneMoveGivesOne()
+	{
+		NewStage();
+		Prefabs(new[] { "homingsmoke/smoke" });
+		Siblings("omaehead", "omaeeffect", "boy0", "boy1", "boyHand", "boyEffect0", "boyEffect1", "girl0", "girl1", "girlHand", "girlEffect0", "girlEffect1");
+		GameObject script = Script<KyHomingSmoke>().gameObject;
+		Seconds(5);
+		Assert.Equal(2, GameObject.Find("omaehead").GetComponent<KySpriteAnimation>().AnimationIndex);
+		Assert.Equal(0, Var("omaeMove"));
+		Seconds(0.6f);
+		Assert.Equal(1, Var("omaeMove"));
+
+		script.SendMessage("InitOmae", null);
+		script.SendMessage("Counting", null);
+		script.SendMessage("CheckResult", null);
+		Assert.Equal(1, Var("result"));
+	}
+}
+
+public class HowToWaitTests : StageTest
+{
+	[Fact]
+	public void MovingWhileTheMenAreStillWalkingInGivesThree()
+	{
+		NewStage(KyConst.GameMode.Normal, 2000, 6000);
+		Prefabs(new[] { "howtowait/howtowait_05_04", "howtowait/howtowait_05_05" });
+		Siblings("reverseomae");
+		Child("omae", null, typeof(KySpriteAnimation), typeof(KyHowToWaitOmae)).transform.localPosition = new Vector3(0, 0, 4);
+		Child("leftman", null, typeof(KySpriteAnimation), typeof(KyHowToWaitLeftMan)).transform.localPosition = new Vector3(-200, 300, 5);
+		Child("rightman", null, typeof(KySpriteAnimation), typeof(KyHowToWaitRightMan)).transform.localPosition = new Vector3(200, 300, 6);
+		Manager.SetVariable("result", -1);
+		Seconds(1);
+		Assert.Equal(2000, JumpedTo);
+		Assert.Equal(-1, Var("result"));
+		Manager.SetVariable("omaestate", 3);
+		Frames(3);
+		Assert.Equal(3, Var("result"));
+	}
+}
