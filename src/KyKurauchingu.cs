@@ -252,7 +252,7 @@ public class KyKurauchingu : KyScriptObject
 						else
 						{
 							float fElapsedTime = mOmaeStartTime - mStartTime; //それ(号砲)に反応した時間-それの時間=経過時間
-							if (fElapsedTime < TOUCH_POSITION_INTERVAL)		  // 0.3f
+							if (fElapsedTime >= 0.0f && fElapsedTime < TOUCH_POSITION_INTERVAL)		  // 0.3f
 							{
 								DebugUtil.Log(" ### Yomanai SECRET!");
 								CommandManager.SetVariable("secret", 37);

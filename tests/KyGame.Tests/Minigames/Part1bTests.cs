@@ -439,3 +439,98 @@ public class HowToWaitTests : StageTest
 		Assert.Equal(3, Var("result"));
 	}
 }
+
+public class InvaderTests : StageTest
+{
+	[Fact]
+	public void ShootingThePassingTrainGivesZeroAndTheSecret()
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 5900);
+		Prefabs(new[] { "invader/invader_00", "invader/invader_01", "invader/invader_02", "invader/invader_03", "invader/invader_05", "invader/invader_06" });
+		Siblings("omae", "mybeam");
+		GameObject.Find("omae").transform.localPosition = new Vector3(100, -200, 0);
+		Script<KyInvader>();
+		Manager.SetVariable("result", -1);
+		Seconds(8.6f);
+		Tap(0, 0);
+		Seconds(1);
+		Assert.Null(GameObject.Find("car").GetComponent<KyTweener>());
+		Seconds(1);
+		Assert.Equal(0, Var("result"));
+		Assert.Equal(26, Var("secret"));
+		Assert.Equal(5900, JumpedTo);
+	}
+}
+
+public class KumoTests : StageTest
+{
+	[Fact]
+	public void TheSpiderHopsToItsDestinationAndTheManFallsAfterThreeAndAHalfSeconds()
+	{
+		NewStage();
+		Siblings("hito");
+		Transform hito = GameObject.Find("hito").transform;
+		hito.localPosition = new Vector3(0, 100, 0);
+		Script<KyKumoStringHito>();
+		KyKumoMove spider = Script<KyKumoMove>("spider");
+		spider.x = 60;
+		spider.y = 300;
+		spider.gap = 10;
+		spider.destination = 100;
+		spider.LtoR = 1;
+		Seconds(0.5f);
+		Assert.True(spider.transform.position.y > 50);
+		Seconds(2);
+		Vector3 landed = spider.transform.position;
+		Assert.True(landed.x >= 100 && landed.x < 102);
+		Seconds(0.9f);
+		Assert.Equal(landed, spider.transform.position);
+		Assert.Equal(100, hito.localPosition.y);
+		Seconds(0.5f);
+		Assert.True(hito.localPosition.y < 95);
+	}
+}
+
+public class KurauchinguTests : StageTest
+{
+	GameObject Setup(KyConst.GameMode mode)
+	{
+		NewStage(mode, 2000, 3000, 4000);
+		GameObject script = Script<KyKurauchingu>().gameObject;
+		Seconds(1);
+		script.SendMessage("AlarmSetTime", null);
+		Seconds(0.5f);
+		Drag(0, 0, 0, 80, 4);
+		Assert.Equal(3000, JumpedTo);
+		return script;
+	}
+
+	[Fact]
+	public void SetThenStartingJustAfterTheGunGivesThreeAndTheSecret()
+	{
+		GameObject script = Setup(KyConst.GameMode.KukiYomi);
+		Seconds(1.4f);
+		script.SendMessage("AlarmStartTime", null);
+		Seconds(0.1f);
+		Tap(0, 0);
+		Frames(1);
+		Assert.Equal(4000, JumpedTo);
+		script.SendMessage("MakeResult", null);
+		Assert.Equal(3, Var("result"));
+		Assert.Equal(37, Var("secret"));
+	}
+
+	[Fact]
+	public void YomanaiJumpingTheGunEarnsNoSecret()
+	{
+		GameObject script = Setup(KyConst.GameMode.Yomanai);
+		Seconds(0.5f);
+		Tap(0, 0);
+		Frames(1);
+		Assert.Equal(4000, JumpedTo);
+		Seconds(1);
+		script.SendMessage("AlarmStartTime", null);
+		script.SendMessage("MakeResult", null);
+		Assert.Equal(0, Var("secret"));
+	}
+}
