@@ -534,3 +534,40 @@ public class KurauchinguTests : StageTest
 		Assert.Equal(0, Var("secret"));
 	}
 }
+
+public class IntermitResultTests : StageTest
+{
+	[Fact]
+	public void TheCommentPicksTheShownFrameClampedToSix()
+	{
+		Texture[] frames = new Texture[8];
+		for (int i = 0; i < frames.Length; i++) frames[i] = new Texture { name = "comment" + i };
+		GameObject comment = new GameObject("comment");
+		comment.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		comment.AddComponent<KySpriteAnimation>().Animations = new[] { new SpriteTexAnim.Animation { Frames = frames, Interval = 0 } };
+		KyIntermitResult.Comment = 9;
+		try
+		{
+			comment.AddComponent<KyIntermitResult>();
+			Frames(1);
+		}
+		finally
+		{
+			KyIntermitResult.Comment = 0;
+		}
+		Assert.Equal(6, comment.GetComponent<KySpriteAnimation>().Frame);
+		Assert.Equal("comment6", comment.GetComponent<MeshRenderer>().material.mainTexture.name);
+	}
+
+	[Fact]
+	public void TheResultScreenShowsTheImageAndTheResultText()
+	{
+		NewStage();
+		Prefabs(new[] { "result/intermediate_result_18_00", "result/intermediate_result_18_01" });
+		Script<KyIntermitResultImage>();
+		Frames(1);
+		Assert.Equal(new Vector3(38, 0, 10), Manager.Find("image").transform.localPosition);
+		Assert.Equal(new Vector3(-102, -5, 1), Manager.Find("text").transform.localPosition);
+		Assert.True(Manager.Find("text").GetComponent<MeshRenderer>().enabled);
+	}
+}
