@@ -40,6 +40,12 @@ public abstract class StageTest : EngineTest
 
 	protected float Var(string name) { return Manager.GetVariable(name); }
 
+	/// <summary>Calls a method of a stage object by name, as the script's KyCommandFunction does.</summary>
+	protected void Call(string id, string func, object value = null)
+	{
+		Assert.Equal(KyResult.Success, new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager));
+	}
+
 	/// <summary>
 	/// Adds a visible object under parent (the stage when null) with a renderer, a KySpriteAnimation and a
 	/// SpriteTexAnim of blank animations (enough for any index the stages use), and the given components.

@@ -19,12 +19,6 @@ public class Part1aTests : StageTest
 		Manager.SetVariable("result", -1);
 	}
 
-	/// <summary>Calls a method of the object by name, as the script's KyCommandFunction does.</summary>
-	void Call(string id, string func, object value = null)
-	{
-		Assert.Equal(KyResult.Success, new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager));
-	}
-
 	static string[] Names(string prefix, int from, int to)
 	{
 		return Enumerable.Range(from, to - from + 1).Select(i => prefix + i).ToArray();

@@ -6,12 +6,6 @@ namespace KyGame.Tests;
 /// <summary>Stage tests of the minigames of part 2 (Location .. Signal3).</summary>
 public class Part2aTests : StageTest
 {
-	/// <summary>Runs a stage call as the script's KyCommandFunction does.</summary>
-	void Call(string id, string func, object value = null)
-	{
-		new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager);
-	}
-
 	/// <summary>Makes the script wait at its start, so that only the stage's MoveFrame reaches a label.</summary>
 	void Hold()
 	{

@@ -3,18 +3,7 @@ using Xunit;
 
 namespace KyGame.Tests;
 
-/// <summary>
-/// Stage tests of part 2b: Call runs a method of a stage object by name, as the script's Function command does.
-/// </summary>
-public abstract class Part2bTest : StageTest
-{
-	protected void Call(string id, string func, object value = null)
-	{
-		Assert.Equal(KyResult.Success, new KyCommandFunction { Id = id, FuncName = func, Value = value }.Execute(Manager));
-	}
-}
-
-public class SitpositionTests : Part2bTest
+public class SitpositionTests : StageTest
 {
 	private GameObject SetUp(KyConst.GameMode mode)
 	{
@@ -58,7 +47,7 @@ public class SitpositionTests : Part2bTest
 	}
 }
 
-public class SnoozeTests : Part2bTest
+public class SnoozeTests : StageTest
 {
 	[Fact]
 	public void TheThirdGetUpEndsTheStageWithThree()
@@ -83,7 +72,7 @@ public class SnoozeTests : Part2bTest
 	}
 }
 
-public class SolareclipseTests : Part2bTest
+public class SolareclipseTests : StageTest
 {
 	private GameObject SetUp(KyConst.GameMode mode, float y)
 	{
@@ -126,7 +115,7 @@ public class SolareclipseTests : Part2bTest
 	}
 }
 
-public class SomehowElevatorTests : Part2bTest
+public class SomehowElevatorTests : StageTest
 {
 	[Fact]
 	public void OneUpPressArrivesAtTheTenthFloorForThree()
@@ -153,7 +142,7 @@ public class SomehowElevatorTests : Part2bTest
 	}
 }
 
-public class SpeechTests : Part2bTest
+public class SpeechTests : StageTest
 {
 	[Fact]
 	public void CheeringInTheFirstAndThirdSpeechesGivesTwo()
@@ -178,7 +167,7 @@ public class SpeechTests : Part2bTest
 	}
 }
 
-public class SpoonTests : Part2bTest
+public class SpoonTests : StageTest
 {
 	[Fact]
 	public void HoldingTheNeckBendsTheSpoonForThree()
@@ -206,7 +195,7 @@ public class SpoonTests : Part2bTest
 	}
 }
 
-public class StopwatchTests : Part2bTest
+public class StopwatchTests : StageTest
 {
 	private void SetUp(bool endless)
 	{
@@ -256,7 +245,7 @@ public class StopwatchTests : Part2bTest
 	}
 }
 
-public class SurpriseTests : Part2bTest
+public class SurpriseTests : StageTest
 {
 	[Fact]
 	public void ATapOneAndAHalfSecondsAfterTheBoxOpensGivesTwo()
@@ -271,7 +260,7 @@ public class SurpriseTests : Part2bTest
 	}
 }
 
-public class TamaTests : Part2bTest
+public class TamaTests : StageTest
 {
 	private void SetUp(KyConst.GameMode mode)
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace KyGame.Tests;
 
-public class TheAtricalCombatTests : Part2bTest
+public class TheAtricalCombatTests : StageTest
 {
 	private void SetUp(KyConst.GameMode mode)
 	{
@@ -39,7 +39,7 @@ public class TheAtricalCombatTests : Part2bTest
 	}
 }
 
-public class ToiletTests : Part2bTest
+public class ToiletTests : StageTest
 {
 	private void Release(KyConst.GameMode mode, float dx)
 	{
@@ -70,7 +70,7 @@ public class ToiletTests : Part2bTest
 	}
 }
 
-public class TotoroTests : Part2bTest
+public class TotoroTests : StageTest
 {
 	private void SetUp(KyConst.GameMode mode)
 	{
@@ -108,7 +108,7 @@ public class TotoroTests : Part2bTest
 	}
 }
 
-public class Train7Tests : Part2bTest
+public class Train7Tests : StageTest
 {
 	private void Seat(KyConst.GameMode mode, string move)
 	{
@@ -144,7 +144,7 @@ public class Train7Tests : Part2bTest
 	}
 }
 
-public class TrampleTests : Part2bTest
+public class TrampleTests : StageTest
 {
 	[Fact]
 	public void SteeredRightItLandsOnOmaeForOne()
@@ -175,7 +175,7 @@ public class TrampleTests : Part2bTest
 	}
 }
 
-public class WalksideTests : Part2bTest
+public class WalksideTests : StageTest
 {
 	private void SetUp(KyConst.GameMode mode)
 	{
@@ -219,7 +219,7 @@ public class WalksideTests : Part2bTest
 	}
 }
 
-public class WatermelonTests : Part2bTest
+public class WatermelonTests : StageTest
 {
 	[Fact]
 	public void TwoHitsOnTheMelonGiveZeroAndTheSecret()
@@ -241,7 +241,7 @@ public class WatermelonTests : Part2bTest
 	}
 }
 
-public class YmcaTests : Part2bTest
+public class YmcaTests : StageTest
 {
 	[Fact]
 	public void ALeftSwipeDuringTheMTurnGivesThree()
@@ -261,7 +261,7 @@ public class YmcaTests : Part2bTest
 	}
 }
 
-public class SubTitleTests : Part2bTest
+public class SubTitleTests : StageTest
 {
 	private GameObject Open(bool firstLaunch)
 	{
@@ -296,7 +296,7 @@ public class SubTitleTests : Part2bTest
 	}
 }
 
-public class WesternTests : Part2bTest
+public class WesternTests : StageTest
 {
 	private void SetUp(KyConst.GameMode mode)
 	{
@@ -336,7 +336,7 @@ public class WesternTests : Part2bTest
 	}
 }
 
-public class WaveExTests : Part2bTest
+public class WaveExTests : StageTest
 {
 	private KyWaveEx SetUp(bool endless)
 	{
