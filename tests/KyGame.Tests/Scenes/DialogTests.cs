@@ -59,14 +59,7 @@ public class DialogTests : SceneTest
 	public void ActivationCodeIsShownInTwoRowsAndHandedOnWithYes()
 	{
 		App();
-		GameObject input = Engine.NewPrefab("SnCodeInput");
-		Texts(input, "message", "pincode", "pincode2");
-		Button<GuiButton>(input, "btnYes", -60, -100);
-		Button<GuiButton>(input, "btnNo", 60, -100);
-		Button<GuiButton>(input, "pinwaku", 0, 0);
-		GameObject root = ScenePrefab<KySceneIap>();
-		Texts(root, "navi/label", "message");
-		root.GetComponent<KySceneIap>().SnCodeInputPrefab = input;
+		IapPrefab();
 		KySceneIap scene = (KySceneIap)KyScene.Open("KySceneIap");
 		Frames(3);
 

@@ -36,6 +36,19 @@ public abstract class SceneTest : StageTest
 	}
 
 	/// <summary>Adds the object at path (its missing parents too) under a prefab object, with the components.</summary>
+	/// <summary>The activation-code screen's prefab, with its code-input box and Yes (-60, -100), No (60, -100) and the code field (0, 0).</summary>
+	protected static void IapPrefab()
+	{
+		GameObject input = Engine.NewPrefab("SnCodeInput");
+		Texts(input, "message", "pincode", "pincode2");
+		Button<GuiButton>(input, "btnYes", -60, -100);
+		Button<GuiButton>(input, "btnNo", 60, -100);
+		Button<GuiButton>(input, "pinwaku", 0, 0);
+		GameObject root = ScenePrefab<KySceneIap>();
+		Texts(root, "navi/label", "message");
+		root.GetComponent<KySceneIap>().SnCodeInputPrefab = input;
+	}
+
 	protected static GameObject Node(GameObject parent, string path, params Type[] components)
 	{
 		foreach (string name in path.Split('/'))

@@ -15,14 +15,7 @@ public class ServiceTests : ServiceTest
 	{
 		App();
 		IAPManager iap = new GameObject("IAPManager").AddComponent<IAPManager>();
-		GameObject input = Engine.NewPrefab("SnCodeInput");
-		Texts(input, "message", "pincode", "pincode2");
-		Button<GuiButton>(input, "btnYes", -60, -100);
-		Button<GuiButton>(input, "btnNo", 60, -100);
-		Button<GuiButton>(input, "pinwaku", 0, 0);
-		GameObject root = ScenePrefab<KySceneIap>();
-		Texts(root, "navi/label", "message");
-		root.GetComponent<KySceneIap>().SnCodeInputPrefab = input;
+		IapPrefab();
 		ScenePrefab<KyScene>();
 		KyScene menu = KyScene.Open("KyScene");
 		Frames(1);
