@@ -19,7 +19,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static List<Touch> sTouches = new List<Touch>();
-		static HashSet<KeyCode> sDown = new HashSet<KeyCode>(), sHeld = new HashSet<KeyCode>(), sUp = new HashSet<KeyCode>();
+		static HashSet<KeyCode> sDown = new HashSet<KeyCode>(), sUp = new HashSet<KeyCode>();
 
 		public static int touchCount { get { return sTouches.Count; } }
 		public static Touch[] touches { get { return sTouches.ToArray(); } }
@@ -31,8 +31,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && sTouches.Count > 0 && sTouches[0].phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && sTouches.Count > 0 && sTouches[0].phase == TouchPhase.Ended; }
 
-		public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return sHeld.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return sUp.Contains(key); }
 
 		/// <summary>Stand-in only: the host puts a finger down (Began), moves it (Moved) or lifts it (Ended) for the next frame.</summary>
@@ -52,7 +50,6 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key)
 		{
 			sDown.Add(key);
-			sHeld.Add(key);
 		}
 
 		/// <summary>Stand-in only: the host types text into the open keyboard and the GUI text fields, and presses Done.</summary>
@@ -70,7 +67,6 @@ namespace UnityEngine
 		{
 			sTouches.Clear();
 			sDown.Clear();
-			sHeld.Clear();
 			sUp.Clear();
 			GUI.sTyped = null;
 			iPhoneKeyboard.sOpen = null;
@@ -88,7 +84,6 @@ namespace UnityEngine
 				sTouches[i] = t;
 			}
 			sUp = new HashSet<KeyCode>(sDown);
-			sHeld.Clear();
 			sDown.Clear();
 			GUI.sTyped = null;
 		}

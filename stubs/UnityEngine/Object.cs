@@ -40,11 +40,6 @@ namespace UnityEngine
 			Engine.PendingDestroys.Add(obj);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj)) obj.DestroyNow();
-		}
-
 		internal virtual void DestroyNow() { mDestroyed = true; }
 
 		public static Object Instantiate(Object original)

@@ -115,11 +115,6 @@ namespace UnityEngine
 		public int height { get; set; }
 	}
 
-	public class TextAsset : Object
-	{
-		public string text { get; set; }
-	}
-
 	public static class Screen
 	{
 		public static int width = 320;
@@ -129,7 +124,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 240;
-		public bool orthographic = true;
 
 		/// <summary>The first live camera tagged MainCamera; one is made when the scene has none.</summary>
 		public static Camera main

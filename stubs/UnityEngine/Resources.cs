@@ -42,13 +42,11 @@ namespace UnityEngine
 		{
 			if (type == typeof(Object))
 				type = path.StartsWith("GameTextures/") ? typeof(Texture) : path.StartsWith("GameMeshes/") ? typeof(Mesh) : null;
-			if (type != typeof(Texture) && type != typeof(Mesh) && type != typeof(AudioClip) && type != typeof(TextAsset)) return null;
+			if (type != typeof(Texture) && type != typeof(Mesh) && type != typeof(AudioClip)) return null;
 			Object o = (Object)Activator.CreateInstance(type);
 			o.name = path.Substring(path.LastIndexOf('/') + 1);
 			Texture tex = o as Texture;
 			if (tex != null) { tex.width = 64; tex.height = 64; }
-			TextAsset text = o as TextAsset;
-			if (text != null) text.text = "";
 			return o;
 		}
 
@@ -324,8 +322,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(Get(key), out v) ? v : defaultValue; }
-		public static float GetFloat(string key) { float v; return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : 0; }
 		public static string GetString(string key) { return Get(key) ?? ""; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
 }

@@ -38,7 +38,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
 		public int childCount { get { return Children.Count; } }
-		public Transform GetChild(int index) { return Children[index]; }
 
 		public Vector3 position
 		{

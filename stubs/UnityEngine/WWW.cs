@@ -17,7 +17,7 @@ namespace UnityEngine
 		string mError;
 		bool mRead;
 
-		public string url { get; private set; }
+		readonly string mUrl;
 
 		public WWW(string url) : this(url, null, null) { }
 
@@ -36,7 +36,7 @@ namespace UnityEngine
 						request.Content.Headers.TryAddWithoutValidation(key, value);
 					}
 				}
-			this.url = url;
+			mUrl = url;
 			mTask = sClient.SendAsync(request);
 		}
 
@@ -44,14 +44,14 @@ namespace UnityEngine
 		{
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Redirect(url));
 			request.Content = form.Content();
-			this.url = url;
+			mUrl = url;
 			mTask = sClient.SendAsync(request);
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
 		/// <summary>The request's address with the scheme, host and port that KYGAME_SERVER names.</summary>
-		public static string Redirect(string url)
+		static string Redirect(string url)
 		{
 			string server = Environment.GetEnvironmentVariable("KYGAME_SERVER");
 			if (string.IsNullOrEmpty(server)) return url;
@@ -87,7 +87,7 @@ namespace UnityEngine
 			get
 			{
 				if (!isDone || error != null) return null;
-				return new AssetBundle { name = url.Substring(url.LastIndexOf('/') + 1), bytes = mBytes };
+				return new AssetBundle { name = mUrl.Substring(mUrl.LastIndexOf('/') + 1), bytes = mBytes };
 			}
 		}
 	}
@@ -95,8 +95,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		readonly MultipartFormDataContent mContent = new MultipartFormDataContent();
-
-		public void AddField(string fieldName, string value) { mContent.Add(new StringContent(value), fieldName); }
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{
