@@ -114,17 +114,7 @@ public class KyTweener : MonoBehaviour
 		}
 		if ((UseFlag & UseFlags.UseColor) != 0)
 		{
-			Color c = Color.Lerp(StartColor, EndColor, rate);
-			SpriteSimple simple = GetComponent<SpriteSimple>();
-			if (simple != null)
-			{
-				simple.MainColor = c;
-				simple.UpdateAll();
-			}
-			else if (renderer != null)
-			{
-				renderer.material.color = c;
-			}
+			SpriteUtil.SetColor(gameObject, Color.Lerp(StartColor, EndColor, rate));
 		}
 	}
 }

@@ -27,7 +27,7 @@ public class KyWaveExFader : MonoBehaviour
 		mDuration = duration;
 		mElapsedTime = 0;
 		mRunning = true;
-		SetColor(from);
+		SpriteUtil.SetColor(gameObject, from);
 	}
 
 	void Update()
@@ -38,21 +38,7 @@ public class KyWaveExFader : MonoBehaviour
 		}
 		mElapsedTime += Time.deltaTime;
 		float rate = mDuration > 0 ? Mathf.Clamp01(mElapsedTime / mDuration) : 1;
-		SetColor(Color.Lerp(mFrom, mTo, rate));
+		SpriteUtil.SetColor(gameObject, Color.Lerp(mFrom, mTo, rate));
 		mRunning = rate < 1;
-	}
-
-	private void SetColor(Color color)
-	{
-		SpriteSimple simple = GetComponent<SpriteSimple>();
-		if (simple != null)
-		{
-			simple.MainColor = color;
-			simple.UpdateAll();
-		}
-		else if (renderer != null)
-		{
-			renderer.material.color = color;
-		}
 	}
 }

@@ -15,6 +15,23 @@ public static class SpriteUtil
 	}
 
 	/// <summary>
+	/// Colours the object: its SpriteSimple when it has one, else its renderer's material.
+	/// </summary>
+	public static void SetColor(GameObject obj, Color color)
+	{
+		SpriteSimple simple = obj.GetComponent<SpriteSimple>();
+		if (simple != null)
+		{
+			simple.MainColor = color;
+			simple.UpdateAll();
+		}
+		else if (obj.renderer != null)
+		{
+			obj.renderer.material.color = color;
+		}
+	}
+
+	/// <summary>
 	/// Sets the colour of every vertex of the object's mesh.
 	/// </summary>
 	public static void SetVerticesColor(GameObject obj, Color color)
