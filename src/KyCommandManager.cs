@@ -79,11 +79,11 @@ public class KyCommandManager : MonoBehaviour
 
 	/// <summary>
 	/// Asks for a jump to frame; it is made at the start of the next frame, and of the jumps asked in one
-	/// frame the one with the highest priority wins.
+	/// frame the one with the highest priority wins, and of equal ones the later.
 	/// </summary>
 	public void MoveFrame(int frame, int priority = 0)
 	{
-		if (mHalted || priority <= mMovePriority)
+		if (mHalted || priority < mMovePriority)
 		{
 			return;
 		}

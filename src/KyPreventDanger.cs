@@ -129,9 +129,9 @@ public class KyPreventDanger : KyScriptObject {
 				CommandManager.MoveFrame(1000, 0);
 				mState.Sequence++;
 			}else if(transform.localPosition.x < -5){
-				transform.Translate(new Vector3(150, 0, 0) * DeltaTime);
+				transform.Translate(new Vector3(Mathf.Min(150 * DeltaTime, -4 - transform.localPosition.x), 0, 0));
 			}else if(transform.localPosition.x > -3){
-				transform.Translate(new Vector3(-150, 0, 0) * DeltaTime);
+				transform.Translate(new Vector3(Mathf.Max(-150 * DeltaTime, -4 - transform.localPosition.x), 0, 0));
 			}
 		}else if(mState.Sequence == 1){
 		}
@@ -158,9 +158,9 @@ public class KyPreventDanger : KyScriptObject {
 					CommandManager.MoveFrame(3000, 0);
 					mState.Sequence++;
 				}else if(transform.localPosition.x < -5){
-					transform.Translate(new Vector3(150, 0, 0) * DeltaTime);
+					transform.Translate(new Vector3(Mathf.Min(150 * DeltaTime, -4 - transform.localPosition.x), 0, 0));
 				}else if(transform.localPosition.x > -3){
-					transform.Translate(new Vector3(-150, 0, 0) * DeltaTime);
+					transform.Translate(new Vector3(Mathf.Max(-150 * DeltaTime, -4 - transform.localPosition.x), 0, 0));
 				}
 		}else if(mState.Sequence == 1){
 		}

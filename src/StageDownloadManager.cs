@@ -34,7 +34,7 @@ public class StageDownloadManager : MonoBehaviour
 		WWW w = WWW.LoadFromCacheOrDownload(url, 1);
 		yield return w;
 
-		dict.Add(name, w.assetBundle);
+		dict[name] = w.assetBundle;
 		
 		Debug.Log("---------------> internet success " + name);
 		

@@ -78,13 +78,14 @@ public class ScriptEngineTests : StageTest
 	}
 
 	[Fact]
-	public void MoveFrameTakesTheHighestPriorityAskedInAFrame()
+	public void MoveFrameTakesTheHighestPriorityAskedInAFrameAndTheLaterOfEqualOnes()
 	{
 		NewStage(KyConst.GameMode.KukiYomi, 100, 200, 300);
 		Frames(1);
 		Manager.MoveFrame(200, 0);
-		Manager.MoveFrame(100, 2);
 		Manager.MoveFrame(300, 2);
+		Manager.MoveFrame(100, 2);
+		Manager.MoveFrame(200, 1);
 		Frames(1);
 		Assert.Equal(100, JumpedTo);
 

@@ -212,6 +212,24 @@ public class Part2aTests : StageTest
 	}
 
 	[Theory]
+	[InlineData("OnMoveBackToSit", 1000)]
+	[InlineData("OnMoveBackToStand", 3000)]
+	public void PreventDangerWalksBackFromAReleaseAt72AndAHalfAndJumps(string func, int frame)
+	{
+		NewStage(KyConst.GameMode.KukiYomi, 1000, 3000);
+		Hold();
+		Prefabs(new[] { "howtowait/howtowait_05_04", "howtowait/howtowait_05_05" });
+		Siblings("other1", "other2", "omae1");
+		At(Script<KyPreventDanger>("omae").gameObject, 72.5f, 0);
+		Frames(1);
+		Call("omae", func);
+		Seconds(1);
+
+		Assert.Equal(-4, Find("omae").transform.localPosition.x);
+		Assert.Equal(frame, JumpedTo);
+	}
+
+	[Theory]
 	[InlineData(KyConst.GameMode.KukiYomi, 0)]
 	[InlineData(KyConst.GameMode.Yomanai, 3)]
 	public void QuizTheStagesChoiceIsTheResult(KyConst.GameMode mode, float result)

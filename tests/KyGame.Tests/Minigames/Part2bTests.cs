@@ -226,6 +226,16 @@ public class StopwatchTests : StageTest
 	}
 
 	[Fact]
+	public void NoTapForSixteenSecondsTimesOutToFrame1500()
+	{
+		SetUp(false);
+		Seconds(1.5f + 16.5f);
+
+		Assert.Equal(0, Var("result"));
+		Assert.Equal(1500, JumpedTo);
+	}
+
+	[Fact]
 	public void EndlessScoresTheHitAndEndsAfterThreeMisses()
 	{
 		SetUp(true);

@@ -79,10 +79,8 @@ public class ServiceTests : ServiceTest
 	}
 
 	[Fact]
-	public void DownloadRaisesTheNameAndHandsTheBundleOut()
+	public void ADownloadThatFoundNothingCanBeRetriedOnceTheBundleIsThere()
 	{
-		Directory.CreateDirectory(Path.Combine(BundleDir, "s1"));
-		File.WriteAllBytes(Path.Combine(BundleDir, "s1", "bundle_stage.unity3d"), new byte[] { 1, 2, 3 });
 		StageDownloadManager manager = new GameObject("ota").AddComponent<StageDownloadManager>();
 		List<string> raised = new List<string>();
 		downloadEventHandlers done = name => raised.Add(name);
@@ -90,7 +88,12 @@ public class ServiceTests : ServiceTest
 		try
 		{
 			manager.download("s1");
-			manager.download("missing");
+			Until(() => raised.Count == 1);
+			// A missing bundle is still announced; the manager holds null for it.
+			Assert.Null(manager.getOtaStageAssetBundle("s1"));
+			Directory.CreateDirectory(Path.Combine(BundleDir, "s1"));
+			File.WriteAllBytes(Path.Combine(BundleDir, "s1", "bundle_stage.unity3d"), new byte[] { 1, 2, 3 });
+			manager.download("s1");
 			Until(() => raised.Count == 2);
 		}
 		finally
@@ -98,11 +101,9 @@ public class ServiceTests : ServiceTest
 			StageDownloadManager.handler -= done;
 		}
 
-		Assert.Equal(new[] { "missing", "s1" }, raised.OrderBy(n => n));
+		Assert.Equal(new[] { "s1", "s1" }, raised);
 		Assert.Equal(new byte[] { 1, 2, 3 }, manager.getOtaStageAssetBundle("s1").bytes);
-		// A missing bundle is still announced; the manager holds null for it.
-		Assert.Null(manager.getOtaStageAssetBundle("missing"));
-		Assert.Equal(new[] { 200, 404 }, Server.Requests.Select(r => r.Status).OrderBy(s => s));
+		Assert.Equal(new[] { 404, 200 }, Server.Requests.Select(r => r.Status));
 	}
 
 	[Fact]
