@@ -102,8 +102,9 @@ public static class Player
 	}
 
 	/// <summary>
-	/// Reads the input file: one event a line, "FRAME down X Y", "FRAME move X Y", "FRAME up X Y" (finger 0 at a
-	/// screen point), "FRAME key KEYCODE" or "FRAME text TEXT", given to frame FRAME (the first frame is 1).
+	/// Reads the input file: one event a line, "FRAME down X Y [FINGER]", "FRAME move X Y [FINGER]", "FRAME up X Y [FINGER]"
+	/// (a finger, 0 when left out, at a screen point), "FRAME key KEYCODE" or "FRAME text TEXT", given to frame FRAME
+	/// (the first frame is 1).
 	/// Blank lines and lines starting with # are skipped.
 	/// </summary>
 	static Dictionary<int, List<string>> ReadInput(string file)
@@ -139,7 +140,7 @@ public static class Player
 		case "up":
 			string[] xy = rest.Split(' ');
 			TouchPhase phase = parts[0] == "down" ? TouchPhase.Began : parts[0] == "move" ? TouchPhase.Moved : TouchPhase.Ended;
-			Input.SetTouch(0, phase, new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+			Input.SetTouch(xy.Length > 2 ? int.Parse(xy[2]) : 0, phase, new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
 			break;
 		case "key":
 			Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
@@ -152,7 +153,10 @@ public static class Player
 		}
 	}
 
-	/// <summary>One line an object: name, active or inactive, visible or hidden (when it has a renderer), local position and text.</summary>
+	/// <summary>
+	/// One line an object: name, active or inactive, visible or hidden (when it has a renderer), local position, text,
+	/// and a stage's result and secret.
+	/// </summary>
 	static void PrintTree(Transform t, string indent, TextWriter output)
 	{
 		GameObject go = t.gameObject;
@@ -168,6 +172,11 @@ public static class Player
 		if (text != null)
 		{
 			line += " \"" + text.Text + "\"";
+		}
+		KyCommandManager manager = go.GetComponent<KyCommandManager>();
+		if (manager != null)
+		{
+			line += string.Format(CultureInfo.InvariantCulture, " result {0} secret {1}", manager.GetVariable("result"), manager.GetVariable("secret"));
 		}
 		output.WriteLine(line);
 		foreach (Transform child in t)

@@ -190,7 +190,11 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random Source = new System.Random(0);
+		static int sSeed = Environment.TickCount;
+		static System.Random Source = new System.Random(sSeed);
+
+		/// <summary>Seeded anew at each start, as in Unity; setting it starts a known sequence.</summary>
+		public static int seed { get { return sSeed; } set { sSeed = value; Source = new System.Random(value); } }
 
 		/// <summary>An int from min up to but not including max.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : Source.Next(min, max); }

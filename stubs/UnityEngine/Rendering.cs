@@ -41,9 +41,14 @@ namespace UnityEngine
 						hi = new Vector3(Math.Max(hi.x, v.x), Math.Max(hi.y, v.y), Math.Max(hi.z, v.z));
 					}
 				}
-				Vector3 a = transform.TransformPoint(lo), b = transform.TransformPoint(hi);
-				Vector3 min = new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
-				Vector3 max = new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
+				// as in Unity, the box encloses all eight corners of the mesh's box after the transform
+				Vector3 min = transform.TransformPoint(lo), max = min;
+				for (int i = 1; i < 8; i++)
+				{
+					Vector3 c = transform.TransformPoint(new Vector3((i & 1) == 0 ? lo.x : hi.x, (i & 2) == 0 ? lo.y : hi.y, (i & 4) == 0 ? lo.z : hi.z));
+					min = new Vector3(Math.Min(min.x, c.x), Math.Min(min.y, c.y), Math.Min(min.z, c.z));
+					max = new Vector3(Math.Max(max.x, c.x), Math.Max(max.y, c.y), Math.Max(max.z, c.z));
+				}
 				return new Bounds((min + max) * 0.5f, max - min);
 			}
 		}
@@ -87,6 +92,9 @@ namespace UnityEngine
 		Dictionary<string, Color> mColors = new Dictionary<string, Color>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
+
+		/// <summary>For the prefab reader: a material named in a prefab starts as one made with new.</summary>
+		Material() : this((Shader)null) { }
 
 		public Material(Material source)
 		{

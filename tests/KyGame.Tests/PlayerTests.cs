@@ -21,8 +21,16 @@ public class PlayerTests : EngineTest
 	{
 		string output = Run(0, "--resources", "stage", "--frames", "40", "stage");
 
-		Assert.EndsWith("stage(Clone) active (0, 0, 0)\n  ball active visible (40, -80, 0)\n    label active visible (0, 20, 0) \"hi\"\n", output);
+		Assert.EndsWith("stage(Clone) active (0, 0, 0) result 1 secret 0\n  ball active visible (40, -80, 0)\n    label active visible (0, 20, 0) \"hi\"\n", output);
 		Assert.Equal(5, GameObject.Find("stage(Clone)").GetComponent<KyCommandManager>().GetVariable("score"));
+	}
+
+	[Fact]
+	public void TwoFingersSpreadApartGrowTheHeroForThreeAndTheSecret()
+	{
+		string output = Run(0, "--resources", "stage", "--input", Path.Combine(AppContext.BaseDirectory, "Prefabs", "stage", "heroB.txt"), "--frames", "130", "heroB");
+
+		Assert.Contains("heroB(Clone) active (0, 0, 0) result 3 secret 23\n", output);
 	}
 
 	[Fact]

@@ -169,8 +169,8 @@ public class SpeechTests : StageTest
 
 public class SpoonTests : StageTest
 {
-	[Fact]
-	public void HoldingTheNeckBendsTheSpoonForThree()
+	/// <summary>A spoon 40 x 240 at the origin, its head, neck and body a fifth of it each, from the top.</summary>
+	private GameObject SetUp()
 	{
 		NewStage(KyConst.GameMode.KukiYomi, 6000);
 		GameObject omae = Child("omae", null, typeof(KySpriteAnimation));
@@ -184,6 +184,26 @@ public class SpoonTests : StageTest
 		}
 		Script<KySpoon>();
 		Frames(2);
+		return omae;
+	}
+
+	[Fact]
+	public void ATiltedSpoonGrabbedOffTheCentreOfItsHeadTurnsBack()
+	{
+		GameObject omae = SetUp();
+		Drag(10, 96, -20, 96);
+		Assert.Equal(Quaternion.Euler(0, 0, 30).z, omae.transform.localRotation.z, 3);
+		// the head's centre is now at about (-48, 83); a grab 20 to its right turns the spoon instead of dragging it
+		Drag(-28, 83, 2, 83);
+
+		Assert.Equal(0, omae.transform.localRotation.z, 3);
+		Assert.Equal(new Vector3(0, 0, 4), omae.transform.localPosition);
+	}
+
+	[Fact]
+	public void HoldingTheNeckBendsTheSpoonForThree()
+	{
+		GameObject omae = SetUp();
 		Touch(TouchPhase.Began, 0, 0);
 		Seconds(3);
 		Assert.Equal(0, Var("result"));
