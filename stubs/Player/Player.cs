@@ -1,19 +1,23 @@
 // Stand-in for the Unity player (not Unity's code): makes the application objects, opens a prefab from the
 // resources folder (a scene through KyScene, anything else by instantiating it), runs it at 60 frames a second
-// with the input of a file, and prints the engine's log and the object tree at the end.
+// with the input of a file, and prints the engine's log and the object tree at the end. On request it also does
+// the part of the screens that the sources lack (the main menu, the results screen, the application): it starts
+// the activation, the share, a stage download or a usage report, and prints what comes back.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 public static class Player
 {
-	const string Usage = "usage: Player --resources DIR [--input FILE] [--frames N] NAME";
+	const string Usage = "usage: Player --resources DIR [--input FILE] [--frames N] [--activation] [--share MODE TYPE S1,S2,S3,S4,S5] [--download NAME] [--report TYPE] NAME";
 
 	/// <summary>The application objects every scene reaches through their Instance.</summary>
-	static readonly Type[] ApplicationObjects = { typeof(KyApplication), typeof(KyAudioManager), typeof(ScreenFader), typeof(KySoftKeys) };
+	static readonly Type[] ApplicationObjects = { typeof(KyApplication), typeof(KyAudioManager), typeof(ScreenFader), typeof(KySoftKeys), typeof(IAPManager), typeof(StageDownloadManager) };
 
 	public static int Main(string[] args)
 	{
@@ -23,13 +27,19 @@ public static class Player
 	/// <summary>Runs the player with the command line's arguments, writing to output; the exit status.</summary>
 	public static int Run(string[] args, TextWriter output)
 	{
-		string folder = null, inputFile = null, name = null;
-		int frames = 60;
+		string folder = null, inputFile = null, name = null, download = null;
+		string[] share = null;
+		bool activation = false;
+		int frames = 60, report = Reporter.NONE_REQUEST;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--resources" && i + 1 < args.Length) folder = args[++i];
 			else if (args[i] == "--input" && i + 1 < args.Length) inputFile = args[++i];
 			else if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
+			else if (args[i] == "--activation") activation = true;
+			else if (args[i] == "--share" && i + 3 < args.Length) share = new[] { args[++i], args[++i], args[++i] };
+			else if (args[i] == "--download" && i + 1 < args.Length) download = args[++i];
+			else if (args[i] == "--report" && i + 1 < args.Length) report = int.Parse(args[++i]);
 			else name = args[i];
 		}
 		if (folder == null || name == null)
@@ -43,6 +53,13 @@ public static class Player
 		Resources.Clear();
 		Resources.Folder = folder;
 		Engine.LogWriter = output;
+		IapEventHandlers activated = result => output.WriteLine("activation: " + result);
+		StageDownloadManager downloader = null;
+		downloadEventHandlers downloaded = stage =>
+		{
+			AssetBundle bundle = downloader.getOtaStageAssetBundle(stage);
+			output.WriteLine("downloaded " + stage + ": " + (bundle == null ? "none" : bundle.bytes.Length.ToString()));
+		};
 		try
 		{
 			GameObject prefab = ResCache.GetResource(name) as GameObject;
@@ -56,14 +73,20 @@ public static class Player
 			{
 				MakeApplicationObject(type);
 			}
+			KyScene scene = null;
 			if (prefab.GetComponent<KyScene>() != null)
 			{
-				KyScene.Open(name);
+				scene = KyScene.Open(name);
 			}
 			else
 			{
 				Object.Instantiate(prefab);
 			}
+			IAPManager iap = (IAPManager)Object.FindObjectOfType(typeof(IAPManager));
+			downloader = (StageDownloadManager)Object.FindObjectOfType(typeof(StageDownloadManager));
+			KySceneShareDialog shareDialog = null;
+			Reporter reporter = null;
+			Stopwatch clock = Stopwatch.StartNew();
 			for (int frame = 1; frame <= frames; frame++)
 			{
 				List<string> events;
@@ -75,18 +98,85 @@ public static class Player
 					}
 				}
 				Engine.Step(1f / 60f);
+				if (frame == 1)
+				{
+					// the scene is open and the application objects have started: the missing screens' calls
+					if (activation)
+					{
+						IAPManager.handler += activated;
+						iap.launchPromotionCodeDialog(scene);
+					}
+					if (share != null)
+					{
+						shareDialog = (KySceneShareDialog)scene.PushScene("KySceneShareDialog");
+					}
+					if (download != null)
+					{
+						StageDownloadManager.handler += downloaded;
+						downloader.download(download);
+					}
+					if (report != Reporter.NONE_REQUEST)
+					{
+						reporter = new Reporter();
+						reporter.addEvent(report, false);
+					}
+				}
+				if (reporter != null)
+				{
+					reporter.updateCheck();
+				}
+				if (!ReferenceEquals(shareDialog, null) && shareDialog == null)
+				{
+					Share(scene, shareDialog.DialogResult, share, output);
+					shareDialog = null;
+				}
+				// frames at 60 a second of real time, so that replies over the network come when they would
+				int ahead = (int)(frame * 1000L / 60 - clock.ElapsedMilliseconds);
+				if (ahead > 0)
+				{
+					Thread.Sleep(ahead);
+				}
 			}
 			output.WriteLine("--- after " + frames + " frames ---");
 			foreach (GameObject root in Engine.Roots())
 			{
 				PrintTree(root.transform, "", output);
 			}
+			if (activation)
+			{
+				output.WriteLine("purchased: " + iap.hasPurchased());
+			}
 			return 0;
 		}
 		finally
 		{
 			Engine.LogWriter = null;
+			IAPManager.handler -= activated;
+			StageDownloadManager.handler -= downloaded;
 		}
+	}
+
+	/// <summary>
+	/// The results screen's part once the share dialog has closed: with Facebook or Weibo, fetches the share id and
+	/// prints it (none when it failed) and the score code; with Cancel, says so. share holds MODE, TYPE and the scores.
+	/// </summary>
+	static void Share(KyScene scene, KySceneShareDialog.Result choice, string[] share, TextWriter output)
+	{
+		if (choice == KySceneShareDialog.Result.None)
+		{
+			output.WriteLine("share: cancelled");
+			return;
+		}
+		int[] scores = Array.ConvertAll(share[2].Split(','), int.Parse);
+		string sns = choice == KySceneShareDialog.Result.Facebook ? "facebook" : "weibo";
+		scene.StartCoroutine(FbWeibo.GetID(int.Parse(share[0]), scores, int.Parse(share[1]), sns, (success, id) =>
+		{
+			output.WriteLine("share id: " + (success ? id : "none"));
+			if (success)
+			{
+				output.WriteLine("score code: " + FbWeibo.ScoreEncode());
+			}
+		}));
 	}
 
 	/// <summary>Makes an application object from its prefab in the folder, else a bare object with the component.</summary>

@@ -58,7 +58,8 @@ public class StandInServer
 	public void Stop() { mApp.StopAsync().Wait(); }
 
 	/// <summary>
-	/// The licence server: it holds no valid code, so it refuses every serial number it is sent.
+	/// The licence server: it holds no valid code, so it refuses every serial number it is sent, with a reply that
+	/// carries nothing of the request.
 	/// </summary>
 	async Task Activate(HttpContext context)
 	{
@@ -71,7 +72,7 @@ public class StandInServer
 		catch (Exception) { }
 		object reply = serial == null
 			? new { protocol = "0.1", action = "activate", result = "fail", error = "bad_request", cause = "no serial_number" }
-			: new { protocol = "0.1", action = "activate", result = "fail", error = "invalid_serial", cause = "serial number " + serial + " is not valid" };
+			: new { protocol = "0.1", action = "activate", result = "fail", error = "invalid_serial", cause = "the serial number is not valid" };
 		await Answer(context, body, serial == null ? 400 : 200, JsonSerializer.Serialize(reply));
 	}
 

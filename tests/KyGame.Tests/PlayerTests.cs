@@ -8,7 +8,7 @@ namespace KyGame.Tests;
 /// <summary>The Player's entry run on the small resource folders under Prefabs/.</summary>
 public class PlayerTests : EngineTest
 {
-	static string Run(int status, params string[] args)
+	internal static string Run(int status, params string[] args)
 	{
 		StringWriter output = new StringWriter();
 		args[1] = Path.Combine(AppContext.BaseDirectory, "Prefabs", args[1]);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,60 +11,41 @@ namespace KyGame.Tests;
 
 public class ServiceTests : ServiceTest
 {
-	[Fact]
-	public void TheActivationServerRefusesTheTypedCodeAndThePurchaseStaysOff()
+	static string InputFile(string file)
 	{
-		App();
-		IAPManager iap = new GameObject("IAPManager").AddComponent<IAPManager>();
-		IapPrefab();
-		ScenePrefab<KyScene>();
-		KyScene menu = KyScene.Open("KyScene");
-		Frames(1);
-		List<bool> results = new List<bool>();
-		IapEventHandlers done = results.Add;
-		IAPManager.handler += done;
-		try
-		{
-			iap.launchPromotionCodeDialog(menu);
-			Frames(3);
-			Input.TypeText("1234567890");
-			Frames(2);
-			Tap(-60, -100);
-			Until(() => results.Count > 0);
-			Frames(1);
-		}
-		finally
-		{
-			IAPManager.handler -= done;
-		}
+		return Path.Combine(AppContext.BaseDirectory, "Prefabs", "services", file);
+	}
+
+	[Fact]
+	public void TheActivationServerRefusesATypedCodeHoldingSuccessAndThePurchaseStaysOff()
+	{
+		string output = PlayerTests.Run(0, "--resources", "services", "--activation", "--input", InputFile("activation.txt"), "--frames", "120", "menu");
 
 		StandInServer.Request request = Server.Requests.Single();
 		Assert.Equal("/web002/kys/s/api/activity/activate", request.Path);
 		Assert.Equal("application/json", request.ContentType);
-		Assert.Equal("{\"protocol\":\"0.1\",\"data\":{\"user_identity\":\"USER_IDENTITY_PLACEHOLDER\",\"activity\":{\"serial_number\":\"1234567890\"}}}", request.Body);
-		Assert.Equal(new[] { false }, results);
-		Assert.Null(Current<KySceneIap>());
-		Assert.True(menu.enabled);
-		Assert.False(iap.hasPurchased());
+		Assert.Equal("{\"protocol\":\"0.1\",\"data\":{\"user_identity\":\"USER_IDENTITY_PLACEHOLDER\",\"activity\":{\"serial_number\":\"1success2\"}}}", request.Body);
+		Assert.DoesNotContain("1success2", request.Reply);
+		Assert.Contains("activation: False\n", output);
+		Assert.EndsWith("menu(Clone) active (0, 0, 0)\npurchased: False\n", output);
+		Assert.True(Current<KyScene>().enabled);
+		IAPManager iap = Current<IAPManager>();
 		// The flag that only a success reply stores is what hasPurchased reads.
 		EncryptedPlayerPrefs.SetInt(IAPManager.IAP_KEY, IAPManager.PURCHASED);
 		Assert.True(iap.hasPurchased());
 	}
 
 	[Fact]
-	public void GetIdFetchesANewIdAndScoreEncodePacksTheScores()
+	public void AWeiboShareFetchesANewIdAndPacksTheScores()
 	{
-		bool ok = false;
-		string id = null;
-		new GameObject("share").AddComponent<FbWeibo>().StartCoroutine(FbWeibo.GetID(1, new[] { 34, 7, 12, 5, 3 }, 2, "weibo", (s, i) => { ok = s; id = i; }));
-		Until(() => ok);
+		string output = PlayerTests.Run(0, "--resources", "services", "--share", "1", "2", "34,7,12,5,3", "--input", InputFile("share.txt"), "--frames", "120", "menu");
 
 		StandInServer.Request request = Server.Requests.Single();
 		Assert.Equal("/api/identity/create/", request.Path);
 		Assert.Equal("application/json", request.ContentType);
 		Assert.Contains("\"identity\":\"" + SystemInfo.deviceUniqueIdentifier + "\"", request.Body);
-		Assert.Equal(Server.Users[SystemInfo.deviceUniqueIdentifier], id);
-		Assert.Equal("00B79FD5002DF5A7122A0F25&sns=weibo&os=web", FbWeibo.ScoreEncode());
+		Assert.Contains("share id: " + Server.Users[SystemInfo.deviceUniqueIdentifier] + "\n", output);
+		Assert.Contains("score code: 00B79FD5002DF5A7122A0F25&sns=weibo&os=web\n", output);
 	}
 
 	[Fact]
@@ -107,20 +89,29 @@ public class ServiceTests : ServiceTest
 	}
 
 	[Fact]
+	public void ADownloadedBundleIsHandedOutByName()
+	{
+		Directory.CreateDirectory(Path.Combine(BundleDir, "s1"));
+		File.WriteAllBytes(Path.Combine(BundleDir, "s1", "bundle_stage.unity3d"), new byte[] { 1, 2, 3 });
+
+		Assert.Contains("downloaded s1: 3\n", PlayerTests.Run(0, "--resources", "services", "--download", "s1", "menu"));
+		Assert.Equal(200, Server.Requests.Single().Status);
+	}
+
+	[Fact]
 	public void PurchasedSendsOneReportAndItsReplyHoldsBackNormal()
 	{
-		Reporter reporter = new Reporter();
-		reporter.addEvent(Reporter.PURCHASED, true);
-		Until(() => { reporter.updateCheck(); return PlayerPrefs.GetString("launch_time") != ""; });
+		PlayerTests.Run(0, "--resources", "services", "--report", "3", "menu");
 
 		Dictionary<string, byte[]> report = Server.Reports.Single();
 		Assert.Equal(new[] { "RecordGameData", "RecordSystem", "RecordUserLog", "information" }, report.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
 		string info = Encoding.UTF8.GetString(report["information"]);
 		Assert.StartsWith("uuid = " + PlayerPrefs.GetString("uuid") + " \ngame = 01 \n", info);
-		Assert.EndsWith("dataLen = 0 \nallClear = 1 \n", info);
+		Assert.EndsWith("dataLen = 0 \nallClear = 0 \n", info);
 		Assert.Equal(new byte[1], report["RecordSystem"]);
 		Assert.Equal(Server.Requests.Single().Reply, PlayerPrefs.GetString("launch_time"));
 
+		Reporter reporter = new Reporter();
 		reporter.addEvent(Reporter.NORMAL, false);
 		Thread.Sleep(300);
 		reporter.updateCheck();
