@@ -170,7 +170,7 @@ public class FbWeibo : KyScene
         } else {            
             Hashtable postHeader = new Hashtable();
             postHeader.Add("Content-Type", "application/json");
-            postHeader.Add("Content-Length", headerString.Length);        
+            postHeader.Add("Content-Length", System.Text.Encoding.UTF8.GetByteCount(headerString));        
             System.Text.Encoding encoding = new System.Text.UTF8Encoding();
             Debug.Log("headerString :" + headerString);
             WWW www = new WWW( CreateIdURL, encoding.GetBytes(headerString), postHeader);
@@ -184,7 +184,15 @@ public class FbWeibo : KyScene
             }
             else
             {
-                SearchResults search = JsonReader.Deserialize<SearchResults>(www.text);
+                SearchResults search = null;
+                try
+                {
+                    search = JsonReader.Deserialize<SearchResults>(www.text);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log("[ERROR]Unreadable reply: " + e.Message);
+                }
                 // Any missing level of the reply counts as failure and reports (false, null).
                 if( search == null || search.data == null || search.data.user == null )
                 {

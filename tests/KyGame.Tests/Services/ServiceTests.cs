@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -58,6 +60,30 @@ public class ServiceTests : ServiceTest
 		Assert.Equal("saved", id);
 		Thread.Sleep(200);
 		Assert.Empty(Server.Requests);
+	}
+
+	[Fact]
+	public void GetIdAnswersFailureToAReplyThatIsNoJson()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		using HttpListener page = new HttpListener();
+		page.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		page.Start();
+		page.BeginGetContext(result =>
+		{
+			HttpListenerResponse response = page.EndGetContext(result).Response;
+			response.OutputStream.Write(Encoding.UTF8.GetBytes("<html>busy</html>"));
+			response.Close();
+		}, null);
+		Environment.SetEnvironmentVariable("KYGAME_SERVER", "http://127.0.0.1:" + port);
+		bool? success = null;
+		new GameObject("share").AddComponent<FbWeibo>().StartCoroutine(FbWeibo.GetID(0, new int[5], 0, "fb", (s, i) => success = s));
+
+		Until(() => success != null);
+		Assert.False(success);
 	}
 
 	[Fact]
