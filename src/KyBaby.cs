@@ -154,7 +154,7 @@ public class KyBaby : KyScriptObject
         }
 
         //Omae
-        if (mInput.InputState == KyInputDrag.State.TouchDown)
+        if (!CommandManager.PreviewMode && !IsEndInputAction && mInput.InputState == KyInputDrag.State.TouchDown)
         {
             if (mInput.DeltaPosition.y > 5f)
             {
