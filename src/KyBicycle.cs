@@ -86,7 +86,7 @@ public class KyBicycle : KyScriptObject
 				}
 				else if (mGirl.GetComponent<KySpriteAnimation>().AnimationIndex == 1)
 				{
-					if (Random.Range(0, 1) == 0)
+					if (Random.Range(0, 2) == 0)
 					{
 						mGirl.GetComponent<KySpriteAnimation>().AnimationIndex = 2;
 					}
