@@ -72,6 +72,7 @@ public class KyDrier : KyScriptObject
 				}
 				CommandManager.SetVariable ("secret",17);
 				mState.ChangeState(StateWallCrash);
+				return 0;
 
 
 			}
