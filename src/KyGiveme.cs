@@ -209,6 +209,18 @@ public class KyGiveme : KyScriptObject {
 				CommandManager.SetVariable("result", 1);
 			}
 		}
+		else if ((SubState == 1 || SubState == 2) && mOmaeState != OmaeState.None) {
+			if (mOmaeState == OmaeState.Left) {
+				CommandManager.SetVariable("temp", 2);
+			}
+			int index = (int)mOmaeState - 1;
+			if(GameEngine.GameMode == KyConst.GameMode.Tadashii) {
+				CommandManager.SetVariable("result", new int[] {3, 0, 1, 2}[index]);
+			}
+			else if(GameEngine.GameMode == KyConst.GameMode.Yomanai) {
+				CommandManager.SetVariable("result", new int[] {0, 3, 2, 1}[index]);
+			}
+		}
 		SubState = -1;
 	}
 
