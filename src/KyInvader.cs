@@ -369,6 +369,7 @@ public class KyInvader : KyScriptObject
 			{
 				//経過時刻が0.3秒
 				Destroy(KyUtil.FindSibling(this.gameObject, "crash1"));
+				this.mElapsedTime = 0.0f;
 				mState.Sequence++;
 			}
 		}
