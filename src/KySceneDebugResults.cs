@@ -266,6 +266,7 @@ public class KySceneDebugResults : KyScene
             }
 
             mState.ChangeState(StateLeave);
+            return 0;
         }
         
         // Sequence 0 waits for a touch-down and 1 handles it once. Steps 2 to 20 ignore input for
