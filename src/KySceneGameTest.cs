@@ -131,6 +131,10 @@ public class KySceneGameTest : KyScene {
 			// Soft keys go off before the fade-out so Return cannot start another transition
 			// mid-fade.
 			KySoftKeys.Instance.EnableSoftKeys(false);
+			mDebugResultsForKukiyomi.GuiEnabled = false;
+			mDebugResultsForYomanai.GuiEnabled = false;
+			mInitForKukiyomi.GuiEnabled = false;
+			mInitForYomanai.GuiEnabled = false;
 			ScreenFader.Main.FadeOut();
 			mState.Sequence++;
 		} else if (mState.Sequence == 1) {
