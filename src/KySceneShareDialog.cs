@@ -160,7 +160,7 @@ public class KySceneShareDialog : KyScene {
 			this.mButtonCancel.GuiEnabled = false;
 
 			this.mTweener = this.mDialogBox.AddComponent< KyTweener >();
-			this.mTweener.TweenPosition( this.mDialogBox.transform.position, mStartPosition );
+			this.mTweener.TweenPosition( this.mDialogBox.transform.localPosition, mStartPosition );
 			this.mTweener.Duration = 0.5f;
 			this.mTweener.ScaleFactor = 0.01f;
 			this.mTweener.IgnoreZ = true;

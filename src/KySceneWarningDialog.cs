@@ -121,7 +121,7 @@ public class KySceneWarningDialog : KyScene
 			// Disabled first so a second press cannot restart the leave sequence.
 			this.mButtonNo.GuiEnabled = false;
 			this.mTweener = this.mDialogBox.AddComponent<KyTweener>();
-			this.mTweener.TweenPosition(this.mDialogBox.transform.position, KySceneWarningDialog.mStartPosition);
+			this.mTweener.TweenPosition(this.mDialogBox.transform.localPosition, KySceneWarningDialog.mStartPosition);
 			this.mTweener.Duration = 0.5f;
 			this.mTweener.ScaleFactor = 0.01f;
 			this.mTweener.IgnoreZ = true;
