@@ -28,6 +28,7 @@ public class KyShocking : KyScriptObject
     int TamoriTalkState;
     int CorrectAnswerCount;
     bool IsInputOnce;
+    int mLastCorrectState;	// 最後に正解を数えた字幕の番号
 
 	KyStateManager	mState = new KyStateManager();
 	
@@ -435,13 +436,13 @@ public class KyShocking : KyScriptObject
     {
         switch (TamoriTalkState)
         {
-            case 1: CorrectAnswerCount++; break;
-            case 2: CorrectAnswerCount++; break;
-            case 3: CorrectAnswerCount++; break;
-            case 4: CorrectAnswerCount++; break;
-            case 5: CorrectAnswerCount++; break;
-            case 6: CorrectAnswerCount++; break;
-            case 7: CorrectAnswerCount++; break;
+            case 1: CountCorrect(); break;
+            case 2: CountCorrect(); break;
+            case 3: CountCorrect(); break;
+            case 4: CountCorrect(); break;
+            case 5: CountCorrect(); break;
+            case 6: CountCorrect(); break;
+            case 7: CountCorrect(); break;
             default: break;
         }
 
@@ -452,7 +453,7 @@ public class KyShocking : KyScriptObject
     {
         switch (TamoriTalkState)
         {
-            case 8: CorrectAnswerCount++; break;
+            case 8: CountCorrect(); break;
             default: break;
         }
 
@@ -463,8 +464,8 @@ public class KyShocking : KyScriptObject
     {
         switch (TamoriTalkState)
         {
-            case 10: CorrectAnswerCount++; break;
-            case 15: CorrectAnswerCount++; break;
+            case 10: CountCorrect(); break;
+            case 15: CountCorrect(); break;
             default: break;
         }
 
@@ -475,11 +476,18 @@ public class KyShocking : KyScriptObject
     {
         switch (TamoriTalkState)
         {
-            case 14: CorrectAnswerCount++; break;
+            case 14: CountCorrect(); break;
             default: break;
         }
 
         IsInputOnce = true;
+    }
+
+    private void CountCorrect()
+    {
+        if (mLastCorrectState == TamoriTalkState) return;
+        mLastCorrectState = TamoriTalkState;
+        CorrectAnswerCount++;
     }
 
     public void MakeResult()

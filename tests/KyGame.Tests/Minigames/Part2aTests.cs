@@ -342,22 +342,27 @@ public class Part2aTests : StageTest
 		Assert.Equal(drifted, Find("satelite").transform.localPosition);
 	}
 
-	[Fact]
-	public void ShockingEveryLineAnsweredRight()
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void ShockingEveryLineAnsweredRight(int pressesEach)
 	{
 		NewStage(KyConst.GameMode.KukiYomi, 6000);
 		Hold();
 		Prefabs(System.Array.ConvertAll("_11_01 _11_02 _11_03 _11_04 _11_05 _11_06 _12_01 _12_02 _12_03 _12_04 _12_05 _12_06 _13_02 _02_02 _10_09 _10_02 _07_01 _07_02 _10_11 _10_12 HandFan Clap".Split(' '), name => "shocking/shocking" + name));
 		Siblings("studiobg", "sideflower", "table", "omaehead1", "omaebody", "rightarm1", "leftarm1", "subtitlebg", "up", "buttons");
 		Script<KyShocking>("talk");
-		// One press a second into each of the host's lines that has a right answer.
+		// Presses a second into each of the host's lines that has a right answer; a second press counts no more.
 		var presses = new (float time, string button)[] { (3.5f, "Up"), (8.5f, "Up"), (13.5f, "Up"), (16, "Up"), (18.5f, "Up"), (21, "Up"), (26, "Up"), (31, "Down"), (41, "Left"), (56, "Right"), (58.5f, "Left") };
 		float now = 0;
 		foreach (var press in presses)
 		{
 			Seconds(press.time - now);
 			now = press.time;
-			Call("talk", press.button + "Button");
+			for (int i = 0; i < pressesEach; i++)
+			{
+				Call("talk", press.button + "Button");
+			}
 		}
 		Seconds(65 - now);
 		Call("talk", "MakeResult");
