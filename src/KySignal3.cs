@@ -275,7 +275,7 @@ public class KySignal3 : KyScriptObject
             //移動下限
             else if (y < OMAE_MIN_Y)
             {
-                mOmae.transform.localPosition = new Vector3(x, y, z);
+                mOmae.transform.localPosition = new Vector3(x, OMAE_MIN_Y, z);
             }
             else
             {
