@@ -132,6 +132,7 @@ public class KySitpositionOmae : KyScriptObject
             KyAudioManager.Instance.PlayOneShot("se_sit");
 
             float x = 0; //おばは
+            mIsSitOnLap = false;
             //左
             if(transform.localPosition.x <= -100)
             {                
@@ -276,7 +277,7 @@ public class KySitpositionOmae : KyScriptObject
             tween.UseFlag = KyTweener.UseFlags.UsePosition;
             tween.StartPosition = mKano.transform.localPosition;
             tween.EndPosition = new Vector3(x, -35, 0);
-            tween.Duration = d * (Mathf.Abs(transform.localPosition.x - x) / 90);
+            tween.Duration = d * (Mathf.Abs(mKano.transform.localPosition.x - x) / 90);
             tween.UseScriptTime = true;
         }
     }
