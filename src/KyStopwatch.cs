@@ -448,6 +448,10 @@ public class KyStopwatch : KyScriptObject
 	{
 		if (mIsExtraMode)
 		{
+			if (!mEnable)
+			{
+				return;
+			}
 			mEnable = false;
 			// 赤いターゲットタイムを押した場合は最後に表示を出してから判定
 			if (mTimeTable[mExtraModeStageCount, 1] == 1.0f) {

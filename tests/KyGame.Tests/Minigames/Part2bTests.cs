@@ -273,6 +273,19 @@ public class StopwatchTests : StageTest
 		Assert.Equal(100, Var("result"));
 		Assert.Equal(3000, JumpedTo);
 	}
+
+	[Fact]
+	public void EndlessIgnoresAStopWhileTheTargetIsAnnounced()
+	{
+		SetUp(true);
+		Seconds(0.5f);
+		Call("game", "OnStop");
+		Seconds(1 + 1 + 2);
+		Call("game", "OnStop");
+		Seconds(2.5f);
+
+		Assert.Equal("100", KyUtil.GetComponentInChild<SpriteTextCustom>(Stage, "game/score").Text);
+	}
 }
 
 public class SurpriseTests : StageTest
