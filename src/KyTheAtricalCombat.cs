@@ -161,7 +161,7 @@ public class KyTheAtricalCombat : KyScriptObject
 			{
 				mSpeed = 1 + mRebirthCount / 2;
 			}
-			if (mRebirthCount == 8 || mHasResult)
+			if ((mRebirthCount == 8 || mHasResult) && mStateManager.Sequence == 3)
 			{
 				mStateManager.Sequence++;
 			}

@@ -37,6 +37,25 @@ public class TheAtricalCombatTests : StageTest
 		Assert.Equal(1, Var("result"));
 		Assert.Equal(5100, JumpedTo);
 	}
+
+	[Fact]
+	public void MovingBeforeTheEighthStepStillEndsInYomanai()
+	{
+		SetUp(KyConst.GameMode.Yomanai);
+		Renderer first = KyUtil.FindSibling(Stage, "stage/hito1").renderer;
+		Renderer last = KyUtil.FindSibling(Stage, "stage/hito5").renderer;
+		int steps = 0;
+		for (bool shown = false; steps < 7; shown = last.enabled)
+		{
+			Frames(1);
+			if (last.enabled && !shown) steps++;
+		}
+		while (!first.enabled) Frames(1);
+		Drag(0, 0, 100, 0);
+		Seconds(5);
+
+		Assert.Equal(5100, JumpedTo);
+	}
 }
 
 public class ToiletTests : StageTest
