@@ -214,6 +214,17 @@ public class KyWalksideOmae : KyScriptObject {
 				CommandManager.MoveFrame(1000, 0);
 				mState.ChangeState(null);
 			}
+		} else if (mState.Sequence == 2) {
+			mOmae.GetComponent<KySpriteAnimation>().AnimationIndex = 3;
+			mElapsedTime = 0;
+			mState.Sequence ++;
+		} else if (mState.Sequence == 3) {
+			if (mElapsedTime >= 0.6f) {
+				mOmae.GetComponent<KySpriteAnimation>().AnimationIndex = 0;
+				// 見回る
+				CommandManager.MoveFrame(1000, 0);
+				mState.ChangeState(null);
+			}
 		}
 		return 0;
 	}

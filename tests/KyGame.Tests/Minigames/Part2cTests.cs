@@ -236,6 +236,18 @@ public class WalksideTests : StageTest
 		Assert.Equal(3, Var("result"));
 		Assert.Equal(1000, JumpedTo);
 	}
+
+	[Fact]
+	public void WalkingLeftIntoAManLooksAroundAfterTheCrash()
+	{
+		SetUp(KyConst.GameMode.KukiYomi);
+		KyUtil.FindSibling(Stage, "stage/leftman0").transform.localPosition = KyUtil.FindSibling(Stage, "stage/omae").transform.localPosition;
+		Call("game", "OnMoveLeft");
+		Seconds(1);
+
+		Assert.True(KyUtil.GetComponentInChild<KyWalksideLeftMen>(Stage, "game").IsCrashed);
+		Assert.Equal(1000, JumpedTo);
+	}
 }
 
 public class WatermelonTests : StageTest
