@@ -511,7 +511,8 @@ public class KyWaveEx : KyScriptObject
 			if ((prevType & WaveType.WAVE_3D) != 0) {
 				Cleanup3DWave();
 			} else if ((prevType & WaveType.WAVE_NARROW_EYEVIEW) != 0) {
-				if ((mWaveType & WaveType.WAVE_NARROW_EYEVIEW) == 0) {
+				if ((mWaveType & WaveType.WAVE_NARROW_EYEVIEW) == 0 ||
+					(mWaveType & WaveType.WAVE_3D) != 0) {
 					CleanupNarrowEyeview();
 				}
 			} else if ((prevType & WaveType.WAVE_BACKGROUND_CHECK) != 0) {
@@ -726,7 +727,8 @@ public class KyWaveEx : KyScriptObject
 			mSecondWavePos = mWavePos;
 		}
 		
-		if ((mWaveType & WaveType.WAVE_GROUND_UPDOWN) != 0) {
+		if ((mWaveType & WaveType.WAVE_GROUND_UPDOWN) != 0 &&
+			(mWaveType & WaveType.WAVE_3D) == 0) {
 			mGroundAnimation = true;
 			mGroundWavePos = mWavePos - WaveDirection;
 			mGroundOldPos = -2;
