@@ -183,7 +183,8 @@ public class KyWesternOmae : KyScriptObject {
 	
 	/// <summary>
 	/// Sequence 1 runs one frame after the shot. The enemy hat is handed to a KyTranslater, and
-	/// scoring runs with mTimeCount[2] and IsShot already set. Then the state clears.
+	/// scoring runs with mTimeCount[2] and IsShot already set. Then the state rests at Sequence 2
+	/// and is never cleared.
 	/// </summary>
 	int StateOmaeTriggerLeft() {
 		mElapsedTime += DeltaTime;
@@ -212,7 +213,7 @@ public class KyWesternOmae : KyScriptObject {
 			translator.UseScriptTime = true;
 			translator.IgnoreZ = true;
 			GetComponent<KyWestern>().OnEvaluation();
-			mState.ChangeState (null);
+			mState.Sequence++;
 		}
 		return 0;
 	}
@@ -262,10 +263,10 @@ public class KyWesternOmae : KyScriptObject {
 		// A down shot counts only while a bush exists and the player is at or to the right of it;
 		// otherwise MoveFrame(2, 0) runs. A busy state, or x at or beyond 260, returns without
 		// either.
+		if (mState.State != null) {
+			return;
+		}
 		if (mBush != null && mOmae.transform.localPosition.x >= mBush.transform.localPosition.x) {
-			if (mState.State != null) {
-				return;
-			}
 			if (mOmae.transform.localPosition.x < 260) {
 				KyAudioManager.Instance.PlayOneShot("se_gun2");
 				CommandManager.SetVariable("secret", 56);

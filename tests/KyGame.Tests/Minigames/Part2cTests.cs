@@ -349,8 +349,11 @@ public class WesternTests : StageTest
 		Seconds(0.9f);
 		Call("script", "OnTriggerLeft");
 		Seconds(2);
+		// After the shot the gunman takes no more input.
+		Call("script", "OnTriggerUp");
 
 		Assert.Equal(3, Var("result"));
+		Assert.Equal(0, Var("secret"));
 		Assert.Equal(0, JumpedTo);
 	}
 
