@@ -220,7 +220,7 @@ public class Reporter
 		double ts = (System.DateTime.UtcNow - epoch).TotalSeconds;
 		string uuid = Application.systemLanguage
 				 	+ "-" + string.Format("{0:X}", System.Convert.ToInt32(ts))
-	                + "-" + string.Format("{0:X}", System.Convert.ToInt32(Time.time * 1000000))
+	                + "-" + string.Format("{0:X}", System.Convert.ToInt64(Time.time * 1000000))
 	                + "-" + string.Format("{0:X}", rand.Next(1000000000));
 
 	    Debug.Log("Generated Unique ID: " + uuid);
@@ -323,6 +323,8 @@ public class Reporter
 		}
 		catch {
 			Debug.Log("[EXCEPTION]doInBackground");
+			w = null;
+			isHandleRequest = false;
 		}
 		Debug.Log("PRADA >>>>>> end of doInBackground ");
 	}

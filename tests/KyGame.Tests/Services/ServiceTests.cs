@@ -143,4 +143,14 @@ public class ServiceTests : ServiceTest
 		reporter.updateCheck();
 		Assert.Single(Server.Requests);
 	}
+
+	[Fact]
+	public void AReportAfterHalfAnHourOfPlayIsSent()
+	{
+		Engine.Step(40 * 60);
+		Reporter reporter = new Reporter();
+		reporter.addEvent(Reporter.PURCHASED, false);
+
+		Until(() => Server.Reports.Count > 0);
+	}
 }
