@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class KyFusionOmae : KyScriptObject {
   KyStateManager mState = new KyStateManager();
@@ -45,7 +44,7 @@ public class KyFusionOmae : KyScriptObject {
     mLeftWing.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
     mRightWing = KyUtil.FindSibling(gameObject, "rightwing");
     mElapsedTime = 0f;
-    mState.ChangeState((Func<int>)StateFusion);
+    mState.ChangeState(StateFusion);
   }
 
   protected override void UpdateCore() {
@@ -102,7 +101,7 @@ public class KyFusionOmae : KyScriptObject {
             mElapsedTime = 0f;
             KyAudioManager.Instance.PlayOneShot("se_docking_succeed");
             Destroy(KyUtil.FindSibling(this.gameObject, "check_transformation"));
-            mState.ChangeState((Func<int>)StateFusionSuccess);
+            mState.ChangeState(StateFusionSuccess);
           }
         }
         if (difHeadLegs.magnitude < 185f) {
@@ -446,7 +445,7 @@ public class KyFusionOmae : KyScriptObject {
       if (mElapsedTime >= 0.6f) {
         CommandManager.MoveFrame(5);
         mElapsedTime = 0f;
-        mState.ChangeState((Func<int>)StateFusion);
+        mState.ChangeState(StateFusion);
       }
     }
     return 0;
@@ -645,7 +644,7 @@ public class KyFusionOmae : KyScriptObject {
       if (mElapsedTime >= 0.6f) {
         CommandManager.MoveFrame(5);
         mElapsedTime = 0f;
-        mState.ChangeState((Func<int>)StateFusion);
+        mState.ChangeState(StateFusion);
       }
     }
     return 0;
@@ -728,14 +727,14 @@ public class KyFusionOmae : KyScriptObject {
   }
 
   public void OnStartTransformation() {
-    if (mState.State == (Func<int>)StateFusion) {
+    if (mState.State == StateFusion) {
       DebugUtil.Log("OnStartTransformation()!!");
       mElapsedTime = 0f;
       if (!mIsPlane) {
-        mState.ChangeState((Func<int>)StateStartTransformation1);
+        mState.ChangeState(StateStartTransformation1);
       }
       else {
-        mState.ChangeState((Func<int>)StateStartTransformation2);
+        mState.ChangeState(StateStartTransformation2);
       }
     }
     else {
@@ -745,6 +744,6 @@ public class KyFusionOmae : KyScriptObject {
 
   public void ChangeStateFusionFail() {
     mElapsedTime = 0f;
-    mState.ChangeState((Func<int>)StateFusionFail);
+    mState.ChangeState(StateFusionFail);
   }
 }

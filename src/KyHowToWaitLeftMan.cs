@@ -40,7 +40,7 @@ public class KyHowToWaitLeftMan : KyScriptObject {
 		base.Start ();
 
 		mSubMan = this.gameObject.FindSibling("leftman");
-		KyAnimWhenMove anim = mSubMan.AddComponent<KyAnimWhenMove>();
+		mSubMan.AddComponent<KyAnimWhenMove>();
 
 		mState.ChangeState(StateManEnter);
 	}

@@ -86,7 +86,7 @@ public class KyHowToWaitRightMan : KyScriptObject
         mSubMan = KyUtil.FindSibling(this.gameObject, "rightman");
 
         // 動いてるようなアニメーションを付加
-        KyAnimWhenMove anim = mSubMan.AddComponent<KyAnimWhenMove>();
+        mSubMan.AddComponent<KyAnimWhenMove>();
 
         // スタートはまじめな人！
         this.mState.ChangeState(StateManEnter);

@@ -110,7 +110,7 @@ public class KySceneCollectionList : KyScene
 
         // The states treat Sequence 0 as a one-time setup step and advance it themselves; Update
         // runs the current state once per frame.
-        mState.ChangeState((Func<int>)StateEnter);
+        mState.ChangeState(StateEnter);
     }
     
     //--------------------------------------------------------------

@@ -51,7 +51,7 @@ public class KySceneCollectionMenu : KyScene
 
         // Update runs the current state every frame; each state uses Sequence 0 for one-time setup
         // and then polls.
-        mState.ChangeState((Func<int>)StateEnter);
+        mState.ChangeState(StateEnter);
     }
             
     //--------------------------------------------------------------

@@ -7,7 +7,6 @@
  * Leaving by the return key or the play cell saves the record and changes scene.
  */
 using UnityEngine;
-using System;
 
 //==============================================================
 
@@ -89,7 +88,7 @@ public class KySceneDebugResults : KyScene
                     mTextObject[i*10 + j].transform.parent = transform;
                     
                     // Needs a font prefab object that is found by name in the scene.
-                    mTextObject[i*10 + j].AddComponent<SpriteTextCustom>().FontPrefab = (GameObject)GameObject.Find("fontGrecoStd-DB");                    
+                    mTextObject[i*10 + j].AddComponent<SpriteTextCustom>().FontPrefab = GameObject.Find("fontGrecoStd-DB");                    
 
                     mSpriteText[i*10 + j] = mTextObject[i*10 + j].GetComponent<SpriteTextCustom>();
                     mSpriteText[i*10 + j].FontColor = Color.black;
@@ -105,7 +104,7 @@ public class KySceneDebugResults : KyScene
         }
         
         mInput.HitRect = mHitRect;
-        mState.ChangeState((Func<int>)StateEnter);
+        mState.ChangeState(StateEnter);
     }
     
     //--------------------------------------------------------------

@@ -142,7 +142,7 @@ public class KySceneGameTest : KyScene {
 			// example 1 after the yomanai button.
 			if(!ScreenFader.Main.FadeRunning) {
 				KySceneDebugResults scene = (KySceneDebugResults)ChangeScene("KySceneDebugResults");
-			    ((KySceneDebugResults)scene).GameMode = mGameMode;
+			    scene.GameMode = mGameMode;
 			}
 		}
 		return 0;

@@ -175,8 +175,7 @@ public class KyTheAtricalCombat : KyScriptObject
 		{
 			SetResult();
 			GameObject[] array = GameObject.FindGameObjectsWithTag("KyCondition");
-			GameObject[] array2 = array;
-			foreach (GameObject obj in array2)
+			foreach (GameObject obj in array)
 			{
 				Destroy(obj);
 			}

@@ -120,8 +120,7 @@ public class KyTrain7 : KyScriptObject
 			kyTweener3.UseScriptTime = true;
 			mMan0.GetComponent<KySpriteAnimation>().AnimationIndex = 0;
 			GameObject[] array = GameObject.FindGameObjectsWithTag("KyCondition");
-			GameObject[] array2 = array;
-			foreach (GameObject obj in array2)
+			foreach (GameObject obj in array)
 			{
 				Destroy(obj);
 			}

@@ -149,7 +149,7 @@ public class KyWaveEx : KyScriptObject
 			var score = KyUtil.FindChild(gameObject, "score");
 			KyUtil.SetActiveWithChildren(score, false);
 			var ten = KyUtil.FindChild(gameObject, "ten");
-			ten.gameObject.active = false;
+			ten.active = false;
 			var live = KyUtil.FindChild(gameObject, "live");
 			KyUtil.SetActiveWithChildren(live, false);
 		}
