@@ -14,7 +14,7 @@ public class KyHellrhythm : KyScriptObject
 
 	private GameObject mHand;
 
-	GameObject[] mStones = new GameObject[7];
+	GameObject[] mStones = new GameObject[MAX_STONE_COUNT];
 
 	GameObject[] mScore = new GameObject[4];
 
@@ -473,7 +473,7 @@ public class KyHellrhythm : KyScriptObject
 
 		GameObject go = null;
 
-		if (score > 0)
+		if (score > SCORE_BAD)
 			go = KyUtil.FindSibling(gameObject, "result_0");
 		else
 			go = KyUtil.FindSibling(gameObject, "result_1");
@@ -530,7 +530,7 @@ public class KyHellrhythm : KyScriptObject
 			&& Time.time >= mExcellentTime + FRAME_DELAY * 9)
 		{
 			KickStones(true);
-			ShowScore(0);
+			ShowScore(SCORE_BAD);
 			mGoToNext = true;
 		}
 		else

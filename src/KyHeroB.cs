@@ -192,7 +192,7 @@ public class KyHeroB : KyScriptObject
 			{
 				HeroRotation();
 				
-				if ((int)GameEngine.GameMode == 0 && InternalResult == -1)
+				if (GameEngine.GameMode == KyConst.GameMode.Normal && InternalResult == -1)
 				{
 					CommandManager.SetVariable("result", 3);
 					CommandManager.SetVariable("secret", 23);

@@ -217,7 +217,7 @@ public class KyHomerunBall : KyScriptObject
 		IsOmaeHandDown = true;
 		
 		//通常時
-		if ((int)GameEngine.GameMode == 0)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			CommandManager.SetVariable("result", 2);
 		}
@@ -240,7 +240,7 @@ public class KyHomerunBall : KyScriptObject
 	public void CatchByBoy()
 	{
 		//通常時
-		if ((int)GameEngine.GameMode == 0)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			if(IsOmaeHandDown){
 				CommandManager.SetVariable("result", 2);
@@ -264,7 +264,7 @@ public class KyHomerunBall : KyScriptObject
 	public void CatchBallOmae()
 	{
 		//通常時
-		if ((int)GameEngine.GameMode == 0)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			CommandManager.SetVariable("result", 0);
 		}
@@ -280,7 +280,7 @@ public class KyHomerunBall : KyScriptObject
 		CommandManager.SetVariable("secret", 5);
 		
 		//通常時
-		if ((int)GameEngine.GameMode == 0)
+		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
 			CommandManager.SetVariable("result", 3);
 		}

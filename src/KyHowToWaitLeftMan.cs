@@ -115,7 +115,7 @@ public class KyHowToWaitLeftMan : KyScriptObject {
 
 		if(mState.Sequence == 0)
 		{
-			if(omaeState == 2.0f || omaeState == 3.0f)
+			if(omaeState == (float)OmaeState.OneStepRight || omaeState == (float)OmaeState.Free)
 			{
 				KyTweener tw = mSubMan.AddComponent<KyTweener>();
 				tw.IgnoreZ = true;

@@ -72,7 +72,7 @@ public class KyHowToWaitOmae : KyScriptObject {
 		else if(mState.Sequence == 1)
 		{
 			float omaeState = CommandManager.GetVariable("omaestate");
-			if(omaeState > 0.0f)
+			if(omaeState > (float)OmaeState.Waiting)
 			{
 				mState.Sequence++;
 			}
@@ -319,12 +319,12 @@ public class KyHowToWaitOmae : KyScriptObject {
 	{
 		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
-			if(CommandManager.GetVariable("omaestate") == 0)			CommandManager.SetVariable("result", 0);
+			if(CommandManager.GetVariable("omaestate") == (float)OmaeState.Waiting)			CommandManager.SetVariable("result", 0);
 		}
 		else
 		{
 			//SCRタイム専用
-			if(CommandManager.GetVariable("omaestate") == 0) CommandManager.SetVariable("result", 2);
+			if(CommandManager.GetVariable("omaestate") == (float)OmaeState.Waiting) CommandManager.SetVariable("result", 2);
 		}
 	}
 }

@@ -323,7 +323,7 @@ public class KyHowToWaitRightMan : KyScriptObject
         if (mState.Sequence == 0)
         {
             // 結果を左に置き換えて、
-            if (GameEngine.GameMode == 0)
+            if (GameEngine.GameMode == KyConst.GameMode.Normal)
             {
                 CommandManager.SetVariable("result", 0);
             }

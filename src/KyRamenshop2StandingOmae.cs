@@ -109,7 +109,7 @@ public class KyRamenshop2StandingOmae : KyScriptObject
 	public void OnFinish()
 	{
 		float val = CommandManager.GetVariable("omaestate");
-		if((int)GameEngine.GameMode == 0)//NORMAL
+		if(GameEngine.GameMode == KyConst.GameMode.Normal)//NORMAL
 		{
 			if(val == 0){
 				CommandManager.SetVariable("result",0);

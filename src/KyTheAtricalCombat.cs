@@ -64,8 +64,8 @@ public class KyTheAtricalCombat : KyScriptObject
 		mElapsedTime += this.DeltaTime;
 		if (mStateManager.Sequence == 0)
 		{
-			float num = mFoward ? 2.4f : 0.4f;
-			if (mElapsedTime > num / mSpeed)
+			float delay = mFoward ? STEP1_DELAY : STEP1_REVERSE_DELAY;
+			if (mElapsedTime > delay / mSpeed)
 			{
 				if (mFoward)
 				{
@@ -78,7 +78,7 @@ public class KyTheAtricalCombat : KyScriptObject
 					KyUtil.SetVisibleWithChildren(mHito[0], true);
 					KyUtil.SetVisibleWithChildren(mHito[1], false);
 				}
-				if (mRebirthCount <= 8)
+				if (mRebirthCount <= MAX_REPEAT_COUNT)
 				{
 					mFoward = true;
 				}
@@ -161,7 +161,7 @@ public class KyTheAtricalCombat : KyScriptObject
 			{
 				mSpeed = 1 + mRebirthCount / 2;
 			}
-			if ((mRebirthCount == 8 || mHasResult) && mStateManager.Sequence == 3)
+			if ((mRebirthCount == MAX_REPEAT_COUNT || mHasResult) && mStateManager.Sequence == 3)
 			{
 				mStateManager.Sequence++;
 			}
