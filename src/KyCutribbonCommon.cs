@@ -139,10 +139,10 @@ public class KyCutribbonCommon : KyScriptObject
                 mText.transform.localPosition = new Vector3(-30, 170, 0);
                 KyUtil.SetVisibleWithChildren(mText, true);
 
-                GameObject gameObject = KyUtil.FindSibling(this.gameObject, "cutribbon02");
-                if(gameObject != null)
+                GameObject cutribbon2Object = KyUtil.FindSibling(this.gameObject, "cutribbon02");
+                if(cutribbon2Object != null)
                 {
-                    mIsPullCheck = gameObject.GetComponent<KyCutribbon2Dama>().IsPull;
+                    mIsPullCheck = cutribbon2Object.GetComponent<KyCutribbon2Dama>().IsPull;
                 }
 
                 // 落としたハンカチの判定を無くす
@@ -179,10 +179,10 @@ public class KyCutribbonCommon : KyScriptObject
 			// 切る瞬間
 			if(mElapsedTime >= 1.0f)
 			{
-                GameObject gameObject = KyUtil.FindSibling(this.gameObject, "cutribbon02");
-                if(gameObject != null)
+                GameObject cutribbon2Object = KyUtil.FindSibling(this.gameObject, "cutribbon02");
+                if(cutribbon2Object != null)
                 {
-                    KyCutribbon2CenterMan component = gameObject.GetComponent<KyCutribbon2CenterMan>();
+                    KyCutribbon2CenterMan component = cutribbon2Object.GetComponent<KyCutribbon2CenterMan>();
                     component.OnStartCutting();
                 }
                 else
@@ -276,8 +276,8 @@ public class KyCutribbonCommon : KyScriptObject
                 mCutribbon4.transform.localPosition = new Vector3(165, -98, 8);
                 KyUtil.SetVisibleWithChildren(mCutribbon4, true);
 
-                GameObject gameObject = KyUtil.FindSibling(this.gameObject, "cutribbon01");
-                if((gameObject != null) && (gameObject.GetComponent<KyCutribbon1Cut>().IsCut))
+                GameObject cutribbon1Object = KyUtil.FindSibling(this.gameObject, "cutribbon01");
+                if((cutribbon1Object != null) && (cutribbon1Object.GetComponent<KyCutribbon1Cut>().IsCut))
                 {
                     CommandManager.SetVariable("result", 0);
                     CommandManager.SetVariable("secret", 34);

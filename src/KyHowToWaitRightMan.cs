@@ -344,9 +344,9 @@ public class KyHowToWaitRightMan : KyScriptObject
             // 右から来た場合は、向きを反転させる
             if (this.mCollisionDir == CollisionDir.Right)
             {
-                Vector3 loc = this.transform.localScale;
-                loc.x *= -1;
-                this.transform.localScale = loc;
+                Vector3 scale = this.transform.localScale;
+                scale.x *= -1;
+                this.transform.localScale = scale;
             }
 
             // どっちのオブジェクトを表示するのかランダムでやる
@@ -355,9 +355,9 @@ public class KyHowToWaitRightMan : KyScriptObject
                 // オブジェクトを移動
                 mOh.transform.localPosition = this.transform.localPosition + new Vector3((int)this.mCollisionDir * 50, +100);
                 // Z値代入
-                Vector3 zui = mOh.transform.localPosition;
-                zui.z = 0;
-                mOh.transform.localPosition = zui;
+                Vector3 localPos = mOh.transform.localPosition;
+                localPos.z = 0;
+                mOh.transform.localPosition = localPos;
                 //可視化
                 KyUtil.SetVisibleWithChildren(mOh, true);
             }
@@ -366,9 +366,9 @@ public class KyHowToWaitRightMan : KyScriptObject
                 // オブジェクトを移動
                 mAh.transform.localPosition = this.transform.localPosition + new Vector3((int)this.mCollisionDir * 50, +100);
                 // Z値代入
-                Vector3 zui = mAh.transform.localPosition;
-                zui.z = 0;
-                mAh.transform.localPosition = zui;
+                Vector3 localPos = mAh.transform.localPosition;
+                localPos.z = 0;
+                mAh.transform.localPosition = localPos;
                 // 表示
                 KyUtil.SetVisibleWithChildren(mAh, true);
             }
@@ -393,9 +393,9 @@ public class KyHowToWaitRightMan : KyScriptObject
                 // 右から来た場合は、向きを反転させる
                 if (this.mCollisionDir == CollisionDir.Right)
                 {
-                    Vector3 loc = this.transform.localScale;
-                    loc.x *= -1;
-                    this.transform.localScale = loc;
+                    Vector3 scale = this.transform.localScale;
+                    scale.x *= -1;
+                    this.transform.localScale = scale;
                 }
 
                 // 元のスプライトに戻す

@@ -43,14 +43,14 @@ public class KyTotoro : KyScriptObject
 		mElapsedTime += this.DeltaTime;
 		if (mState.Sequence == 0)
 		{
-			KyJumpTweener kyJumpTweener = mOmaeBody.AddComponent<KyJumpTweener>();
-			kyJumpTweener.JumpHeight = 30f;
-			kyJumpTweener.JumpTime = 0.2f;
-			KyJumpTweener kyJumpTweener2 = mRightArm.AddComponent<KyJumpTweener>();
-			kyJumpTweener2.JumpHeight = 30f;
-			kyJumpTweener2.JumpTime = 0.2f;
-			kyJumpTweener.Jump();
-			kyJumpTweener2.Jump();
+			KyJumpTweener bodyJump = mOmaeBody.AddComponent<KyJumpTweener>();
+			bodyJump.JumpHeight = 30f;
+			bodyJump.JumpTime = 0.2f;
+			KyJumpTweener armJump = mRightArm.AddComponent<KyJumpTweener>();
+			armJump.JumpHeight = 30f;
+			armJump.JumpTime = 0.2f;
+			bodyJump.Jump();
+			armJump.Jump();
 			mElapsedTime = 0f;
 			mState.Sequence++;
 		}
@@ -58,16 +58,16 @@ public class KyTotoro : KyScriptObject
 		{
 			if (mElapsedTime >= 0.4f)
 			{
-				GameObject gameObject = KyUtil.FindSibling(base.gameObject, "kano0");
-				KyJumpTweener kyJumpTweener3 = gameObject.AddComponent<KyJumpTweener>();
-				kyJumpTweener3.JumpHeight = 30f;
-				kyJumpTweener3.JumpTime = 0.2f;
-				GameObject gameObject2 = KyUtil.FindSibling(base.gameObject, "busstop");
-				KyJumpTweener kyJumpTweener4 = gameObject2.AddComponent<KyJumpTweener>();
-				kyJumpTweener4.JumpHeight = 30f;
-				kyJumpTweener4.JumpTime = 0.2f;
-				kyJumpTweener3.Jump();
-				kyJumpTweener4.Jump();
+				GameObject kano = KyUtil.FindSibling(base.gameObject, "kano0");
+				KyJumpTweener kanoJump = kano.AddComponent<KyJumpTweener>();
+				kanoJump.JumpHeight = 30f;
+				kanoJump.JumpTime = 0.2f;
+				GameObject busStop = KyUtil.FindSibling(base.gameObject, "busstop");
+				KyJumpTweener busStopJump = busStop.AddComponent<KyJumpTweener>();
+				busStopJump.JumpHeight = 30f;
+				busStopJump.JumpTime = 0.2f;
+				kanoJump.Jump();
+				busStopJump.Jump();
 				mElapsedTime = 0f;
 				mState.Sequence++;
 			}
@@ -84,9 +84,9 @@ public class KyTotoro : KyScriptObject
 				mFace.transform.localPosition = new Vector3(-35f, 81f, 7f);
 				KyUtil.SetVisibleWithChildren(mFace, true);
 				Destroy(KyUtil.FindSibling(base.gameObject, "kano0"));
-				GameObject gameObject3 = CommandManager.CreateKyObject("kano0_", "totoro/totoro_04_02");
-				gameObject3.transform.localPosition = new Vector3(46f, -25f, 8f);
-				KyUtil.SetVisibleWithChildren(gameObject3, true);
+				GameObject newKano = CommandManager.CreateKyObject("kano0_", "totoro/totoro_04_02");
+				newKano.transform.localPosition = new Vector3(46f, -25f, 8f);
+				KyUtil.SetVisibleWithChildren(newKano, true);
 				mElapsedTime = 0f;
 				mState.Sequence++;
 			}
@@ -233,15 +233,15 @@ public class KyTotoro : KyScriptObject
 	{
 		if (CommandManager.GetVariable("scene") == 1f)
 		{
-			GameObject gameObject = KyUtil.FindSibling(base.gameObject, "tok1");
-			gameObject.transform.localPosition = new Vector3(Random.Range(40f, 60f), Random.Range(95f, 105f), 3f);
-			KyUtil.SetVisibleWithChildren(gameObject, true);
+			GameObject tok1 = KyUtil.FindSibling(base.gameObject, "tok1");
+			tok1.transform.localPosition = new Vector3(Random.Range(40f, 60f), Random.Range(95f, 105f), 3f);
+			KyUtil.SetVisibleWithChildren(tok1, true);
 		}
 		else if (CommandManager.GetVariable("scene") == 2f)
 		{
-			GameObject gameObject2 = KyUtil.FindSibling(base.gameObject, "tok2");
-			gameObject2.transform.localPosition = new Vector3(Random.Range(90f, 160f), Random.Range(155f, 170f), 3f);
-			KyUtil.SetVisibleWithChildren(gameObject2, true);
+			GameObject tok2 = KyUtil.FindSibling(base.gameObject, "tok2");
+			tok2.transform.localPosition = new Vector3(Random.Range(90f, 160f), Random.Range(155f, 170f), 3f);
+			KyUtil.SetVisibleWithChildren(tok2, true);
 		}
 	}
 
