@@ -48,8 +48,8 @@ public class KyCheckup : KyScriptObject
         SpriteSimple s = mWater.GetComponent<SpriteSimple>();
         s.AnchorY = SpriteAnchor.Minimum;
 
-        KyCheckupSpray snowParticle = base.GetComponent<KyCheckupSpray>();
-        snowParticle.OnStartSparyAnimation();
+        KyCheckupSpray spray = base.GetComponent<KyCheckupSpray>();
+        spray.OnStartSparyAnimation();
 
 		mState.ChangeState(StateStartWave);
 	}

@@ -322,18 +322,18 @@ public class KyClass : KyScriptObject
                 if (mInput.DeltaPosition.magnitude > 1.0f)
                 {
                     //移動ＳＥのループ再生
-                    bool animationevent = false;
+                    bool moveSEPlaying = false;
                     //再生していない場合
                     foreach (AudioSource thissource in KyAudioManager.Instance.GetComponents<AudioSource>())
                     {
                         if (thissource.clip.name == "se_move1")
                         {
-                            animationevent = true;
+                            moveSEPlaying = true;
                             break;
                         }
                     }
 
-                    if (animationevent == false)
+                    if (moveSEPlaying == false)
                     {
                         KyAudioManager.Instance.PlayOneShot("se_move1");
                     }

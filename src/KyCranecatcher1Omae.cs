@@ -303,8 +303,8 @@ public class KyCranecatcher1Omae : KyScriptObject
 				mCatcher.transform.localPosition = new Vector3(mCrane.transform.localPosition.x + mCatcherDist, 91.0f, 40.0f);
 				mCatcher_.transform.localPosition = new Vector3(mCrane.transform.localPosition.x - mCatcherDist, 91.0f, 40.0f);
 
-				KyAudioElement time = KyAudioManager.Instance.AudioElements[0];
-				time.Stop(0.0f);
+				KyAudioElement element = KyAudioManager.Instance.AudioElements[0];
+				element.Stop(0.0f);
 
 				mState.ChangeState(StateCraneMoveRight);
 			}

@@ -56,7 +56,7 @@ public class KyDrier : KyScriptObject
 				}
 			}
 			mOmae.transform.localPosition += Vector3.Project(mInput.DeltaPosition, mDir);
-			KyDrierWaitingMen WaitingTime = KyUtil.FindSibling(gameObject, "men").GetComponent<KyDrierWaitingMen>();
+			KyDrierWaitingMen waitingMen = KyUtil.FindSibling(gameObject, "men").GetComponent<KyDrierWaitingMen>();
 
 			if (mOmae.transform.localPosition.x <= -135)
 			{
@@ -65,7 +65,7 @@ public class KyDrier : KyScriptObject
 				KyAudioElement audioDry = KyAudioManager.Instance.AudioElements [0];
 				audioDry.Stop (0);
 				KyAudioManager.Instance.PlayOneShot ("se_doortrapped");
-				if ( WaitingTime.WaitingTime < 1 ) {
+				if ( waitingMen.WaitingTime < 1 ) {
 					CommandManager.SetVariable ("result", 1);
 				} else {
 					CommandManager.SetVariable ("result", 0 );
@@ -80,7 +80,7 @@ public class KyDrier : KyScriptObject
 			if (mOmae.transform.localPosition.x >= 125 && mMove == true)
 			{
 				mMove = false;
-				WaitingTime.OnChangeStateToMoveMen();
+				waitingMen.OnChangeStateToMoveMen();
 			}
 
 			if (mOmae.transform.localPosition.x >= 230)
@@ -93,7 +93,7 @@ public class KyDrier : KyScriptObject
 				Vector2 Crash = mMan.transform.localPosition - mOmae.transform.localPosition;
 				if (Crash.magnitude <= 135)
 				{
-					WaitingTime.OnCrash();
+					waitingMen.OnCrash();
 
 					KyAudioElement audioDry = KyAudioManager.Instance.AudioElements [0];
 					audioDry.Stop (0);
@@ -182,17 +182,17 @@ public class KyDrier : KyScriptObject
 
 	public void OnFinish()
 	{
-		KyDrierWaitingMen WaitingTime = KyUtil.FindSibling(gameObject, "men").GetComponent<KyDrierWaitingMen>();
-		if (WaitingTime.WaitingTime < 1)
+		KyDrierWaitingMen waitingMen = KyUtil.FindSibling(gameObject, "men").GetComponent<KyDrierWaitingMen>();
+		if (waitingMen.WaitingTime < 1)
 		{
 			CommandManager.SetVariable("result", 3);
 		}
-		else if (WaitingTime.WaitingTime >= 1 && WaitingTime.WaitingTime < 3)
+		else if (waitingMen.WaitingTime >= 1 && waitingMen.WaitingTime < 3)
 		{
 			CommandManager.SetVariable("result", 2);
 		}
 
-		else if (WaitingTime.WaitingTime >= 3 && WaitingTime.WaitingTime < 5)
+		else if (waitingMen.WaitingTime >= 3 && waitingMen.WaitingTime < 5)
 		{
 			CommandManager.SetVariable("result", 1);
 		}

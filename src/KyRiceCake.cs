@@ -379,10 +379,10 @@ public class KyRiceCake : KyScriptObject
 	/// </summary>
 	public void MakeResult()
 	{
-		var success = CommandManager.GetVariable("secret");
+		var secret = CommandManager.GetVariable("secret");
 		if (GameEngine.GameMode == KyConst.GameMode.Normal)
 		{
-			if (success == 63f || success == 64f)
+			if (secret == 63f || secret == 64f)
 			{
 				CommandManager.SetVariable("result", 0f);
 			}

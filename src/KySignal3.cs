@@ -326,14 +326,14 @@ public class KySignal3 : KyScriptObject
     /// <summary>
     /// 子供の動き方向変え(おばの方の動きでセーフラインによって方向付くことが決められる）
     /// </summary>
-    /// <param name="obj">Object.</param>
-    private void ChangeChildrenState(string obj)
+    /// <param name="orderText">The turn order, as a number.</param>
+    private void ChangeChildrenState(string orderText)
     {
         Vector3 pos = mBoy.transform.localPosition;
         Vector3 pos2 = mGirl.transform.localPosition;
         KyUtil.SetVisibleWithChildren(mBoy, false);
         KyUtil.SetVisibleWithChildren(mGirl, false);
-        int order = int.Parse(obj);
+        int order = int.Parse(orderText);
         string boyID = string.Empty;
         string girlID = string.Empty;
         switch (order) {

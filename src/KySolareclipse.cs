@@ -48,15 +48,15 @@ public class KySolareclipse : KyScriptObject {
     
     private int StateMoving() {
         mElapsedTime += DeltaTime;
-        Vector2 Magnitude = mSunPosition - mOmae.transform.localPosition;
+        Vector2 toSun = mSunPosition - mOmae.transform.localPosition;
         
 		// マグニチュードの最低値を設定する処理
-        if (isYomanaiMode && (mMinMagnitude > Magnitude.magnitude)) {
-            mMinMagnitude = Magnitude.magnitude;
+        if (isYomanaiMode && (mMinMagnitude > toSun.magnitude)) {
+            mMinMagnitude = toSun.magnitude;
         }
 
 		// ドキドキ設定
-        if (!mOneTimeCheck && (Magnitude.magnitude < 100.0f)) {
+        if (!mOneTimeCheck && (toSun.magnitude < 100.0f)) {
             mOneTimeCheck = true;
             CommandManager.MoveFrame(1000, 0);
             IsDokiDoki = true;
@@ -95,9 +95,9 @@ public class KySolareclipse : KyScriptObject {
             }
             
             SpriteSimple BgSprite = mBG.GetComponent<SpriteSimple>(); 
-            BgSprite.MainColor = new Color(Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f),
-                                           Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f),
-                                           Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f), 1.0f);
+            BgSprite.MainColor = new Color(Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f),
+                                           Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f),
+                                           Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f), 1.0f);
             BgSprite.UpdateAll();
             
             if (mOmae.transform.localPosition.x >  20.0f) {
@@ -118,9 +118,9 @@ public class KySolareclipse : KyScriptObject {
             }
             
             SpriteSimple BgSprite = mBG.GetComponent<SpriteSimple>(); 
-            BgSprite.MainColor = new Color(Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f),
-                                           Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f),
-                                           Mathf.Clamp(0.7f * (Magnitude.magnitude / 126.0f), 0.0f,    0.7f), 1.0f);
+            BgSprite.MainColor = new Color(Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f),
+                                           Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f),
+                                           Mathf.Clamp(0.7f * (toSun.magnitude / 126.0f), 0.0f,    0.7f), 1.0f);
             BgSprite.UpdateAll();
             
             if (mOmae.transform.localPosition.x > 125.0f) {

@@ -104,21 +104,21 @@ public class KyTranslater2 : MonoBehaviour
 		//
 		float posX = mPosX += ForceX * mDeltaTime;
 
-		float deltaY;
+		float posY;
 		// t is the time since launch recovered from x: with ForceX 100, ForceY 400 and 50 units
 		// travelled, t is 0.5 and y = StartY + 200 − 75.
 		float t = (posX - StartX) / ForceX;
-		deltaY = StartY + ForceY / ForceX * (posX - StartX) - 300 *
+		posY = StartY + ForceY / ForceX * (posX - StartX) - 300 *
 			t * t;
 		
 		// 注意，在跳出去之前当终点终节前应该停止位移，否则物体直接消失掉
 		// 这是个不可思议的事件。
 		// Vector的分量是浮点坐标，而类似transform.localPosition.x的属性
 		// 是指Transform实例的一个属性成员，他们同名但不是一个值。
-		transform.localPosition = new Vector3(posX, deltaY, StartZ);
+		transform.localPosition = new Vector3(posX, posY, StartZ);
 		
 		// conditions-Y: 低于EndY时停止并销毁
-		if (!ConditionX && deltaY < EndY)
+		if (!ConditionX && posY < EndY)
 		{
 			mIsPlaying = false;
 			Destroy(this);

@@ -47,9 +47,9 @@ public class KyTriggerSwipe : KyTrigger
 
 		if(Input.touchCount > 0)
 		{
-			Touch touches = Input.touches[0];
+			Touch touch = Input.touches[0];
 			
-			switch(touches.phase)
+			switch(touch.phase)
 			{
 			case TouchPhase.Began:
 				mLastSwipe = SwipeDirection.None;
@@ -58,23 +58,23 @@ public class KyTriggerSwipe : KyTrigger
 				mCouldBeHSwipe = true;
 				mCouldBeVSwipe = true;
 
-				mStartPos = touches.position;
+				mStartPos = touch.position;
 
 				if((Range.width == 0 && Range.height == 0 ) 
-				   || Range.Contains(Camera.main.ScreenToWorldPoint(touches.position)))
+				   || Range.Contains(Camera.main.ScreenToWorldPoint(touch.position)))
 					mIsContains =  true; 
 				
 				mStartTime = Time.time;
 				break;
 			case TouchPhase.Moved:
-				float distX = Mathf.Abs(touches.position.x - mStartPos.x);
+				float distX = Mathf.Abs(touch.position.x - mStartPos.x);
 				
 				if(distX > mMaxSwipeDist)
 				{
 					mCouldBeVSwipe = false;
 				}
 				
-				float distY = Mathf.Abs(touches.position.y - mStartPos.y);
+				float distY = Mathf.Abs(touch.position.y - mStartPos.y);
 				if (distY > mMaxSwipeDist)
 				{
 					mCouldBeHSwipe = false;
@@ -100,7 +100,7 @@ public class KyTriggerSwipe : KyTrigger
 					if(mCouldBeVSwipe)
 					{
 						float touchTime = Time.time - mStartTime;
-						float moveDistY = touches.position.y - mStartPos.y;
+						float moveDistY = touch.position.y - mStartPos.y;
 						
 						if(touchTime < mValidSwipeTime 
 						   && Mathf.Abs(moveDistY) > mMinSwipeDist)
@@ -131,7 +131,7 @@ public class KyTriggerSwipe : KyTrigger
 					if(mCouldBeHSwipe)
 					{
 						float touchTime = Time.time - mStartTime;
-						float moveDistX = touches.position.x - mStartPos.x;
+						float moveDistX = touch.position.x - mStartPos.x;
 						
 						if(touchTime < mValidSwipeTime 
 						   && Mathf.Abs(moveDistX) > mMinSwipeDist)

@@ -256,15 +256,15 @@ public class KyWalksideOmae : KyScriptObject {
 			mElapsedTime = 0.0f;
 			mState.Sequence ++;
 		} else if (mState.Sequence == 1) {
-			float y = 0;
+			float x = 0;
 
 			KyWalksideRightMen rightMen = mGame.GetComponent<KyWalksideRightMen>();
 
 			rightMen.OnUpdateZOrder();
 
 			for (int i = 0; i < 4; i++) {
-				y = mRightMan[i].transform.localPosition.x - mOmae.transform.localPosition.x;
-				if (y < 10) {
+				x = mRightMan[i].transform.localPosition.x - mOmae.transform.localPosition.x;
+				if (x < 10) {
 					if (mRightMan[i].transform.localPosition.y == mOmae.transform.localPosition.y) {
 						rightMen.OnRightManCrashed(i);
 						mState.Sequence ++;
