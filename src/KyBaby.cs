@@ -15,8 +15,8 @@ public class KyBaby : KyScriptObject
 
     bool ForPlayOneShot = true;
 
-    int mTemp;
-    int xState;
+    int mStoodUp;
+    int mStandUpHandled;
     int mJudgment;
     KyAudioElement elem;
 
@@ -171,7 +171,7 @@ public class KyBaby : KyScriptObject
                         KyAudioManager.Instance.PlayOneShot("se_move2");
                         mOmae.GetComponent<SpriteTexAnim>().AnimationIndex = 3;
                         OmaeStandUp();
-                        mTemp = 1;
+                        mStoodUp = 1;
                     }
                 }
             } 
@@ -231,7 +231,7 @@ public class KyBaby : KyScriptObject
     // normal mode
     int StateCheckDir()
     {
-        if (xState == 0 && mTemp == 1)
+        if (mStandUpHandled == 0 && mStoodUp == 1)
         {
             if (mJudgment == 0)
             {
@@ -241,7 +241,7 @@ public class KyBaby : KyScriptObject
             {
                 mState.Sequence = 9;
             }
-            xState = 1;
+            mStandUpHandled = 1;
             mElapsedTime = 0;
         }
 

@@ -5,7 +5,7 @@ public class KyDanceLesson : KyScriptObject
 	private int TimeSequece;
 	private bool IsCoach = false;
 	private bool IsStudent = false;
-	private bool LoopCount = false;
+	private bool mHasLooped = false;
 	private const float InternalInterval = .4f;
 	int ResultTiming = 0;
 	int CorrectTiming = 0;
@@ -462,7 +462,7 @@ else {
 	IsCoach = true;
 	IsStudent = false;
 	TimeSequece = 0;
-	if (LoopCount == true)
+	if (mHasLooped == true)
 	{
 		IsCoach = false;
 		IsStudent = false;
@@ -484,7 +484,7 @@ else {
 	}
 	else
 	{
-		LoopCount = true;
+		mHasLooped = true;
 		CommandManager.MoveFrame(1600,3);
 	}
 }
