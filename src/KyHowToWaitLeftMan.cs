@@ -63,7 +63,7 @@ public class KyHowToWaitLeftMan : KyScriptObject {
 		    dist.x > -50.0f && dist.x < 50.0f && dist.y > -15.0f && dist.y < 15.0f)
 		{
 			// ドアの動作を開始させる
-			CommandManager.MoveFrame(6000, 0);
+			CommandManager.MoveFrame(EventNo._6000_00, 0);
 		}
 
 
@@ -106,7 +106,7 @@ public class KyHowToWaitLeftMan : KyScriptObject {
 		    dist.x > -50.0f && dist.x < 50.0f && dist.y > -15.0f && dist.y < 15.0f)
 		{
 			// ドアの動作を開始させる
-			CommandManager.MoveFrame(6000, 0);
+			CommandManager.MoveFrame(EventNo._6000_00, 0);
 		}
 
 
