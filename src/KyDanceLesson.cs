@@ -13,7 +13,7 @@ public class KyDanceLesson : KyScriptObject
 	float mTime = 0;
 	bool mTimingCheck = false;
 	bool PreventTwice = true;
-	int IsOmaeState = -1;
+	int mOmaePose = -1;
 
 	KyStateManager	mState = new KyStateManager();
 	GameObject[] mCoach = new GameObject[9];
@@ -318,7 +318,7 @@ else if (mTime <= 0.8f && TimeSequece == 2) {
 	KyUtil.SetVisibleWithChildren(mCoach[8], false);
 	KyUtil.SetVisibleWithChildren(mCoach[7], true);
 	KyUtil.SetVisibleWithChildren(mMoji[1], true);
-	if (IsOmaeState != 0) {
+	if (mOmaePose != 0) {
 		KyAudioManager.Instance.PlayOneShot("se_move3");
 	}
 	CommandManager.MoveFrame(2100,3);
@@ -360,7 +360,7 @@ else if (mTime <= 0.8f && TimeSequece == 2) {
 	KyUtil.SetVisibleWithChildren(mCoach[8], false);
 	KyUtil.SetVisibleWithChildren(mCoach[7], true);
 	KyUtil.SetVisibleWithChildren(mMoji[1], true);
-	if (IsOmaeState != 0) {
+	if (mOmaePose != 0) {
 		KyAudioManager.Instance.PlayOneShot("se_move3");
 	}
 	CommandManager.MoveFrame(2100,3);
@@ -399,7 +399,7 @@ else if (mTime <= 2.8f && TimeSequece == 1) {
 	TimeSequece += 1;
 }
 else if (mTime <= 2.4f && TimeSequece == 2) {
-	if (IsOmaeState == 3) {
+	if (mOmaePose == 3) {
 		KyAudioManager.Instance.PlayOneShot("se_move3");
 	}
 	KyUtil.SetVisibleWithChildren(mCoach[8], false);
@@ -410,7 +410,7 @@ else if (mTime <= 2.4f && TimeSequece == 2) {
 	TimeSequece += 1;
 }
 else if (mTime <= 2.0f && TimeSequece == 3) {
-	if (IsOmaeState == 3) {
+	if (mOmaePose == 3) {
 		KyAudioManager.Instance.PlayOneShot("se_move3");
 	}
 	KyUtil.SetVisibleWithChildren(mCoach[7], false);
@@ -448,7 +448,7 @@ else if (mTime <= InternalInterval && TimeSequece == 7) {
 	TimeSequece += 1;
 }
 if (mTime > 0) {
-	if (IsOmaeState == 3) {
+	if (mOmaePose == 3) {
 		if (mTime >= 2.9f && mTimingCheck == false) {
 			mTime = 3.2f;
 			mTimingCheck = true;
@@ -501,7 +501,7 @@ else {
 
 	public void omaeDefault()
 	{
-		IsOmaeState = 0;
+		mOmaePose = 0;
 	}
 
 	public void OmaeLeft()
@@ -510,7 +510,7 @@ else {
 			CorrectTiming += 1;
 			PreventTwice = false;
 		}
-		IsOmaeState = 2;
+		mOmaePose = 2;
 	}
 
 	public void OmaeRight()
@@ -520,7 +520,7 @@ else {
 			PreventTwice = false;
 		}
 
-		IsOmaeState = 4;
+		mOmaePose = 4;
 	}
 
 	public void OmaeUp()
@@ -530,7 +530,7 @@ else {
 			PreventTwice = false;
 		}
 
-		IsOmaeState = 1;
+		mOmaePose = 1;
 	}
 
 	public void OmaeDown()
@@ -541,6 +541,6 @@ else {
 			DebugUtil.Log (" ######################### omae DownAction = "+ mTime);
 		}
 
-		IsOmaeState = 3;
+		mOmaePose = 3;
 	}
 }
