@@ -21,14 +21,21 @@ public abstract class ServiceTest : SceneTest, IDisposable
 	protected ServiceTest()
 	{
 		BundleDir = Path.Combine(TempDir, "bundles");
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		Server = new StandInServer(port, BundleDir);
 		Server.Start();
 		Environment.SetEnvironmentVariable("KYGAME_SERVER", "http://127.0.0.1:" + port);
 		KySaveData.Load();
+	}
+
+	/// <summary>A port of 127.0.0.1 that nothing listens on.</summary>
+	protected static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	/// <summary>Runs frames until done() holds; fails after ten seconds.</summary>

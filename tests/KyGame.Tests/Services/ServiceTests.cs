@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -65,10 +64,7 @@ public class ServiceTests : ServiceTest
 	[Fact]
 	public void GetIdAnswersFailureToAReplyThatIsNoJson()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		using HttpListener page = new HttpListener();
 		page.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		page.Start();
