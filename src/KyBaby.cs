@@ -717,6 +717,10 @@ public class KyBaby : KyScriptObject
                 {
                     CommandManager.SetVariable("result", 1f);
                 }
+                else
+                {
+                    CommandManager.SetVariable("result", 0f);
+                }
             }
         }
         else if (GameEngine.GameMode == KyConst.GameMode.Yomanai)

@@ -104,7 +104,7 @@ public class Part1aTests : StageTest
 		Assert.Equal(result, Var("result"));
 	}
 
-	void BabyStage(KyConst.GameMode mode)
+	void BabyStage(KyConst.GameMode mode, bool standUp = true)
 	{
 		Begin(mode, 10000);
 		Siblings(Names("mother", 0, 4));
@@ -113,6 +113,7 @@ public class Part1aTests : StageTest
 		Siblings("moji_buycomputer", "moji_dame", "moji_ahaha", "moji_stand", "moji_camera", "moji_souka", "moji_uwa", "moji_aaa", "moji_kukiyome", "moji_suge", "moji_ganbare1", "moji_ganbare2");
 		Script<KyBaby>("baby");
 		Frames(1);
+		if (!standUp) return;
 		Drag(0, -100, 0, -40, 5);	// crawl
 		Drag(0, -100, 0, -40, 5);	// stand up
 	}
@@ -122,6 +123,18 @@ public class Part1aTests : StageTest
 	{
 		BabyStage(KyConst.GameMode.KukiYomi);
 		Seconds(21);
+		Assert.Equal(10000, JumpedTo);
+
+		Call("baby", "MakeResult");
+		Assert.Equal(0, Var("result"));
+	}
+
+	[Fact]
+	public void BabyNeverStandingUpGivesZeroOverAnEarlierGamesResult()
+	{
+		BabyStage(KyConst.GameMode.KukiYomi, false);
+		Manager.SetVariable("result", 3);
+		Seconds(18);
 		Assert.Equal(10000, JumpedTo);
 
 		Call("baby", "MakeResult");
