@@ -131,9 +131,9 @@ public class KyRamenshop2StandingOmae : KyScriptObject
 					CommandManager.SetVariable("result",0);
 				}else if(transform.localPosition.x < -305){
 					CommandManager.SetVariable("result",1);
-				}else if(val == 1){
-					CommandManager.SetVariable("result",0);
 				}
+			}else if(val == 1){
+				CommandManager.SetVariable("result",0);
 			}
 			if(CommandManager.GetVariable("standingomaecheck") == 1)
 			{

@@ -264,6 +264,22 @@ public class Part2aTests : StageTest
 		Assert.Equal(result, Var("result"));
 	}
 
+	[Fact]
+	public void Ramenshop2YomanaiSittingDownGivesZeroOverAnEarlierGamesResult()
+	{
+		NewStage(KyConst.GameMode.Yomanai, 2000);
+		Hold();
+		Child("omae", null, typeof(KySpriteAnimation), typeof(KyRamenshop2StandingOmae));
+		Frames(1);
+		Manager.SetVariable("result", 3);
+		Call("omae", "OnSitDown");
+		Frames(2);
+		Call("omae", "OnFinish");
+
+		Assert.Equal(2000, JumpedTo);
+		Assert.Equal(0, Var("result"));
+	}
+
 	[Theory]
 	[InlineData(KyConst.GameMode.Normal, 3)]
 	[InlineData(KyConst.GameMode.Yomanai, 0)]
